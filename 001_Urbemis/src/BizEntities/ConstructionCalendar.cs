@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace Urbemis.BizEntities
+{
+    /// <summary>
+    /// Stores which project phases run on each year and day, serializable as XML
+    /// </summary>
+    [XmlRoot(ElementName = "ConstructionCalendarRoot", Namespace = "http://urbemis.example/schemas/urbemis9", IsNullable = false)]
+    [XmlSchemaProvider("GetConstructionCalendarSchema")]
+    [Serializable()]
+    public class ConstructionCalendar : BizBase, IXmlSerializable
+    {
+
+        /// <summary>
+        /// Year to be set using the analysis
+        /// </summary>
+        public int YearToSet
+        {
+            set { _yearToSet = value; }
+            get { return _yearToSet; }
+        }
+
+        /// <summary>
+        /// Day(JulianDay) to be set using the analysis
+        /// </summary>
+        public int DayToSet
+        {
+            set { _dayToSet = value; }
+            get { return _dayToSet; }
+        }
+
+        /// <summary>
+        /// ProjectPhase list that matches the year and day above
+        /// </summary>
+        public List<String> ListToGet
+        {
+            get
+            {
+                // Year 0 or day 0 gives an empty list, the same as a year or day that has no
+                // entries.
+                if ((_yearToSet == 0) || (_dayToSet == 0))
+                    return new List<string>();
+                else
+                {
+                    Dictionary<int, List<string>> innerTmp = new Dictionary<int, List<string>>();
+                    if (_calendaryByYear.TryGetValue(_yearToSet, out innerTmp))
+                    {
+                        List<string> tmpList;
+                        // A hit returns the stored list itself, so adding to it changes the
+                        // calendar without SetOneString and without the sorting it does.
+                        if (innerTmp.TryGetValue(_dayToSet,out tmpList))
+                            return tmpList;
+                        else
+                            return new List<string>();
+                    }
+                    else
+                        return new List<string>();
+                }            
+            }
+        }
+
+        private string _tns = "http://urbemis.example/schemas/urbemis9";
+        public ConstructionCalendar() { this.BizObjectState = BizObjectStateEnum.unchanged; }
+
+        /// <summary>
+        /// store information of ProjectPhase calendar
+        /// </summary>
+        private Dictionary<int, Dictionary<int, List<string>>> _calendaryByYear = new Dictionary<int, Dictionary<int, List<string>>>();
+
+        private int _dayToSet = 0;
+        private int _yearToSet = 0;
+
+        public void ClearDictionary()
+        {
+            // This assigns a fresh dictionary instead of clearing the old one, so a shallow copy
+            // keeps its entries.
+            _calendaryByYear = new Dictionary<int, Dictionary<int, List<string>>>();
+        }
+
+        /// <summary>
+        /// Returns a shallow copy of this calendar
+        /// </summary>
+        /// <returns></returns>
+        public ConstructionCalendar ShallowCopy()
+        {
+            // MemberwiseClone copies the dictionary reference, so the copy and the original share
+            // one calendar until either calls ClearDictionary.
+            return (ConstructionCalendar)this.MemberwiseClone();
+        }
+
+        /// <summary>
+        /// used to know information about what projectphase is running every year and day
+        /// </summary>
+        /// <param name="stringToSet"></param>
+        /// <returns></returns>
+        public bool SetOneString(string stringToSet)
+        {
+            // Year 0 or day 0 means no cursor is set, so nothing is stored and the caller gets
+            // false.
+            if ((_yearToSet == 0) || (_dayToSet == 0))
+            {
+                return false;
+            }
+            else
+            {
+                Dictionary<int, List<string>> innerTmp = new Dictionary<int, List<string>>();
+                List<string> tmpListLocal;
+                if (_calendaryByYear.ContainsKey(_yearToSet))
+                {
+                    if (_calendaryByYear.TryGetValue(_yearToSet, out innerTmp))
+                    {
+                        tmpListLocal = new List<string>();
+                        if (innerTmp.ContainsKey(_dayToSet))
+                        {
+                            if (innerTmp.TryGetValue(_dayToSet, out tmpListLocal))
+                                innerTmp.Remove(_dayToSet);
+                        }
+                        // For an existing day the old list was removed above and is re-added after
+                        // the new key, so duplicates are kept and the list stays sorted. Example:
+                        // day 5 holding ["B"] plus "A" gives ["A","B"].
+                        tmpListLocal.Add(stringToSet);
+                        tmpListLocal.Sort();
+                        innerTmp.Add(_dayToSet, tmpListLocal);
+                    }
+                }
+                else
+                {
+                    // A new year starts with a one-item day list, so it needs no sort.
+                    innerTmp = new Dictionary<int, List<string>>();
+                    tmpListLocal = new List<string>();
+                    tmpListLocal.Add(stringToSet);
+                    innerTmp.Add(_dayToSet, tmpListLocal);
+                    _calendaryByYear.Add(_yearToSet, innerTmp);
+                }
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Calculates available years inside the construction calendar
+        /// </summary>
+        /// <returns></returns>
+        public List<int> CalcYears()
+        {
+            List<int> tmpOut = new List<int>();
+            // Years come back in dictionary enumeration order, with no sorting applied.
+            foreach (KeyValuePair<int, Dictionary<int, List<string>>> kvp0 in _calendaryByYear)
+            {
+                tmpOut.Add(kvp0.Key);
+            }
+            return tmpOut;
+        }
+
+        public Dictionary<int, List<string>> GetDictForAGivenYear(int year)
+        {
+            Dictionary<int,List<string>> tmpDict = new Dictionary<int,List<string>>();
+            // On a missing year TryGetValue sets the out value to null, so the caller gets null
+            // rather than an empty dictionary.
+            _calendaryByYear.TryGetValue(year, out tmpDict);
+            return tmpDict;
+        }
+
+
+        #region IXmlSerializable Members
+
+        /// <summary>
+        /// Schema lookup goes through GetConstructionCalendarSchema, so this method is never
+        /// needed.
+        /// </summary>
+        System.Xml.Schema.XmlSchema IXmlSerializable.GetSchema()
+        {
+            throw new NotImplementedException("GetSchema is not implemented inside XmlSerialization");
+        }
+
+        void IXmlSerializable.ReadXml(System.Xml.XmlReader reader)
+        {
+            // Only a ConstructionCalendarCollection element in the _tns namespace is read. If the
+            // reader is on any other element, nothing is consumed.
+            if (reader.IsStartElement("ConstructionCalendarCollection", _tns))
+            {
+                if (reader.IsEmptyElement)
+                {
+                    reader.ReadStartElement();
+                }
+                else
+                {
+                    reader.ReadStartElement();
+                    while (reader.IsStartElement("Year", _tns)) //year
+                    {
+                        // The attribute is read before ReadStartElement moves the reader past the
+                        // Year element's attributes.
+                        string yearStr = reader.GetAttribute("year");
+                        if (reader.IsEmptyElement)
+                        {
+                            // An empty Year element adds no year, so empty years do not survive a
+                            // round trip.
+                            reader.ReadStartElement();
+                        }
+                        else
+                        {
+                            reader.ReadStartElement();
+                            Dictionary<int, List<string>> tmpDict = new Dictionary<int, List<string>>();
+                            while (reader.IsStartElement("Day", _tns)) //day
+                            {
+                                // The day attribute must also be read before the reader moves past
+                                // the Day element.
+                                string dayStr = reader.GetAttribute("day");
+                                if (reader.IsEmptyElement)
+                                {
+                                    reader.ReadStartElement();
+                                }
+                                else
+                                {
+                                    reader.ReadStartElement();
+                                    List<string> tmpList = new List<string>();
+                                    while (reader.IsStartElement("PhaseKey", _tns)) //pass list _projectPhase
+                                    {
+                                        tmpList.Add(reader.ReadElementContentAsString("PhaseKey", _tns));
+                                    }
+                                    // This closes the Day element. Any child other than PhaseKey
+                                    // stops the loop, and this call then throws.
+                                    reader.ReadEndElement();
+                                    tmpList.Sort();
+                                    // A non-numeric day attribute makes Convert.ToInt32 throw. A
+                                    // repeated day or year makes Add throw.
+                                    tmpDict.Add(Convert.ToInt32(dayStr), tmpList);
+                                }
+                            }
+                            reader.ReadEndElement();
+                            // Loaded entries are added to any already in memory, so a year that is
+                            // already present throws.
+                            _calendaryByYear.Add(Convert.ToInt32(yearStr), tmpDict);
+                        }
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+        }
+
+        void IXmlSerializable.WriteXml(System.Xml.XmlWriter writer)
+        {
+            // The writer emits Year elements directly under the element the serializer opens, with
+            // no ConstructionCalendarCollection wrapper. ReadXml only loads data that has that
+            // wrapper.
+            foreach (KeyValuePair<int, Dictionary<int, List<string>>> kvp0 in _calendaryByYear)
+            {
+                writer.WriteStartElement("Year", _tns); // <year>
+                // Keys are written with the current culture's int formatting and read back with
+                // Convert.ToInt32.
+                writer.WriteAttributeString("year", kvp0.Key.ToString());
+                foreach (KeyValuePair<int, List<string>> kvp1 in kvp0.Value) //<day>
+                {
+                    writer.WriteStartElement("Day", _tns);
+                    writer.WriteAttributeString("day", kvp1.Key.ToString());
+                    foreach (string str in kvp1.Value)
+                    {
+                        writer.WriteStartElement("PhaseKey",_tns);
+                        writer.WriteValue(str);
+                        writer.WriteEndElement();
+                    }
+                    writer.WriteEndElement();
+                }
+                writer.WriteEndElement();
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// This schema lists only the YearToSet and DayToSet ints in sequence. It does not describe
+        /// the Year, Day and PhaseKey structure that WriteXml produces.
+        /// </summary>
+        public static XmlSchema Schema
+        {
+            get
+            {
+                string tns = "http://urbemis.example/schemas/urbemis9";
+                string xsd = "http://www.w3.org/2001/XMLSchema";
+                XmlSchema schema = new XmlSchema();
+                schema.TargetNamespace = tns;
+                schema.ElementFormDefault = XmlSchemaForm.Qualified;
+
+                XmlSchemaElement elem0 = new XmlSchemaElement();
+                elem0.Name = "ConstructionCalendarRoot";
+                elem0.SchemaTypeName = new XmlQualifiedName("ConstructionCalendarType", tns);
+                schema.Items.Add(elem0);
+
+                XmlSchemaComplexType type0 = new XmlSchemaComplexType();
+                type0.Name = "ConstructionCalendarType";
+                schema.Items.Add(type0);
+    
+                XmlSchemaSequence seq0 = new XmlSchemaSequence();
+                type0.Particle = seq0;
+
+                XmlSchemaElement elem1 = new XmlSchemaElement();
+                elem1.Name = "YearToSet";
+                elem1.SchemaTypeName = new XmlQualifiedName("int", xsd);
+                seq0.Items.Add(elem1);
+
+                XmlSchemaElement elem2 = new XmlSchemaElement();
+                elem2.Name = "DayToSet";
+                elem2.SchemaTypeName = new XmlQualifiedName("int", xsd);
+                seq0.Items.Add(elem2);
+
+                return schema;
+            }
+        }
+
+        /// <summary>
+        /// XmlSchemaProviderAttribute names this method. It registers the schema in the set and
+        /// returns the complex type for the root element.
+        /// </summary>
+        public static XmlSchemaComplexType GetConstructionCalendarSchema(XmlSchemaSet xs)
+        {
+            XmlSchema schema = Schema;
+
+            xs.Add(schema);
+            // The lookup must use the same name and namespace that Schema gives the type, or the
+            // cast yields null.
+            return (XmlSchemaComplexType)schema.SchemaTypes[new XmlQualifiedName("ConstructionCalendarType", "http://urbemis.example/schemas/urbemis9")];
+        }
+
+    }
+}
