@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
-using Urbemis.Interfaces;
 using Urbemis.BizEntities;
 using Urbemis.Constants;
 

@@ -63,7 +63,7 @@ namespace Urbemis.BizEntities
             }
         }
 
-        private string _tns = "http://urbemis.example/schemas/urbemis9";
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
         public ConstructionCalendar() { this.BizObjectState = BizObjectStateEnum.unchanged; }
 
         /// <summary>

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace Urbemis.BizEntities
+{
+    /// <summary>
+    /// Consumer products: pounds of ROG a day per residential unit and per 1,000 nonresidential square feet.
+    /// </summary>
+    [Serializable()]
+    public class AreaSourceConsumer : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private float _residentialROG;
+        private float _nonResidentialROG;
+
+        public float ResidentialROG
+        {
+            get { return _residentialROG; }
+            set { _residentialROG = value; }
+        }
+        public float NonResidentialROG
+        {
+            get { return _nonResidentialROG; }
+            set { _nonResidentialROG = value; }
+        }
+
+        /// <summary>
+        /// Returns six rows in AreaSource.BlankEmissions' order: summer, summer mitigated, winter,
+        /// winter mitigated, annual, annual mitigated.
+        /// </summary>
+        public OutputAreaSourceDetailItem[] CalcEmissions(Project openedProject)
+        {
+            throw new NotImplementedException("Area-source emissions: issue 4");
+        }
+
+        public void ChangesToDefaults(AreaSourceConsumer defaultValues, ref List<OutputTextLineItem> changesToDefaults)
+        {
+            throw new NotImplementedException("Area-source emissions: issue 4");
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            _residentialROG = reader.ReadElementContentAsFloat("ResidentialROG", _tns);
+            _nonResidentialROG = reader.ReadElementContentAsFloat("NonResidentialROG", _tns);
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("ResidentialROG", _tns);
+            writer.WriteValue(_residentialROG);
+            writer.WriteEndElement();
+            writer.WriteStartElement("NonResidentialROG", _tns);
+            writer.WriteValue(_nonResidentialROG);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+}

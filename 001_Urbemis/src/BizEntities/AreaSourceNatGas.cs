@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace Urbemis.BizEntities
+{
+    /// <summary>
+    /// Natural gas burned by the land uses: use per unit and per 1,000 square feet a month, factors in
+    /// pounds per million cubic feet, and one mitigation measure.
+    /// </summary>
+    [Serializable()]
+    public class AreaSourceNatGas : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private float _residentialUse;
+        private float _nonResidentialUse;
+        private float _rog;
+        private float _nox;
+        private float _co;
+        private float _so2;
+        private float _pm10;
+        private float _pm25;
+        private float _co2;
+        private bool _mitigationOn;
+        private float _mitigationPercent;
+
+        public float ResidentialUse
+        {
+            get { return _residentialUse; }
+            set { _residentialUse = value; }
+        }
+        public float NonResidentialUse
+        {
+            get { return _nonResidentialUse; }
+            set { _nonResidentialUse = value; }
+        }
+        public float ROG
+        {
+            get { return _rog; }
+            set { _rog = value; }
+        }
+        public float NOX
+        {
+            get { return _nox; }
+            set { _nox = value; }
+        }
+        public float CO
+        {
+            get { return _co; }
+            set { _co = value; }
+        }
+        public float SO2
+        {
+            get { return _so2; }
+            set { _so2 = value; }
+        }
+        public float PM10
+        {
+            get { return _pm10; }
+            set { _pm10 = value; }
+        }
+        public float PM25
+        {
+            get { return _pm25; }
+            set { _pm25 = value; }
+        }
+        public float CO2
+        {
+            get { return _co2; }
+            set { _co2 = value; }
+        }
+        public bool MitigationOn
+        {
+            get { return _mitigationOn; }
+            set { _mitigationOn = value; }
+        }
+        public float MitigationPercent
+        {
+            get { return _mitigationPercent; }
+            set { _mitigationPercent = value; }
+        }
+
+        /// <summary>
+        /// Returns six rows in AreaSource.BlankEmissions' order: summer, summer mitigated, winter,
+        /// winter mitigated, annual, annual mitigated.
+        /// </summary>
+        public OutputAreaSourceDetailItem[] CalcEmissions(Project openedProject, ref List<OutputAreaSourceMit> summerDesc, ref List<OutputAreaSourceMit> winterDesc, ref List<OutputAreaSourceMit> annualDesc)
+        {
+            throw new NotImplementedException("Area-source emissions: issue 4");
+        }
+
+        public void ChangesToDefaults(AreaSourceNatGas defaultValues, ref List<OutputTextLineItem> changesToDefaults)
+        {
+            throw new NotImplementedException("Area-source emissions: issue 4");
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            _residentialUse = reader.ReadElementContentAsFloat("ResidentialUse", _tns);
+            _nonResidentialUse = reader.ReadElementContentAsFloat("NonResidentialUse", _tns);
+            _rog = reader.ReadElementContentAsFloat("ROG", _tns);
+            _nox = reader.ReadElementContentAsFloat("NOX", _tns);
+            _co = reader.ReadElementContentAsFloat("CO", _tns);
+            _so2 = reader.ReadElementContentAsFloat("SO2", _tns);
+            _pm10 = reader.ReadElementContentAsFloat("PM10", _tns);
+            _pm25 = reader.ReadElementContentAsFloat("PM25", _tns);
+            _co2 = reader.ReadElementContentAsFloat("CO2", _tns);
+            _mitigationOn = reader.ReadElementContentAsBoolean("MitigationOn", _tns);
+            _mitigationPercent = reader.ReadElementContentAsFloat("MitigationPercent", _tns);
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("ResidentialUse", _tns);
+            writer.WriteValue(_residentialUse);
+            writer.WriteEndElement();
+            writer.WriteStartElement("NonResidentialUse", _tns);
+            writer.WriteValue(_nonResidentialUse);
+            writer.WriteEndElement();
+            writer.WriteStartElement("ROG", _tns);
+            writer.WriteValue(_rog);
+            writer.WriteEndElement();
+            writer.WriteStartElement("NOX", _tns);
+            writer.WriteValue(_nox);
+            writer.WriteEndElement();
+            writer.WriteStartElement("CO", _tns);
+            writer.WriteValue(_co);
+            writer.WriteEndElement();
+            writer.WriteStartElement("SO2", _tns);
+            writer.WriteValue(_so2);
+            writer.WriteEndElement();
+            writer.WriteStartElement("PM10", _tns);
+            writer.WriteValue(_pm10);
+            writer.WriteEndElement();
+            writer.WriteStartElement("PM25", _tns);
+            writer.WriteValue(_pm25);
+            writer.WriteEndElement();
+            writer.WriteStartElement("CO2", _tns);
+            writer.WriteValue(_co2);
+            writer.WriteEndElement();
+            writer.WriteStartElement("MitigationOn", _tns);
+            writer.WriteValue(_mitigationOn);
+            writer.WriteEndElement();
+            writer.WriteStartElement("MitigationPercent", _tns);
+            writer.WriteValue(_mitigationPercent);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace Urbemis.BizEntities
+{
+    /// <summary>
+    /// An asphalt paving phase: equipment and the paving setting.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionPhaseAsphalt : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private string _phaseKey = string.Empty;
+        private List<ConstructionEquipment> _asphaltEquip = new List<ConstructionEquipment>();
+        private List<ConstructionMitigation> _mitigation = new List<ConstructionMitigation>();
+        private List<ConstructionMitigation> _defaultEquipmentMit = new List<ConstructionMitigation>();
+        private ConstructionAsphaltSetting _asphaltSetting = new ConstructionAsphaltSetting();
+
+        public string PhaseKey
+        {
+            get { return _phaseKey; }
+            set { _phaseKey = value; }
+        }
+        public List<ConstructionEquipment> AsphaltEquip
+        {
+            get { return _asphaltEquip; }
+            set { _asphaltEquip = value; }
+        }
+        public List<ConstructionMitigation> Mitigation
+        {
+            get { return _mitigation; }
+            set { _mitigation = value; }
+        }
+        public List<ConstructionMitigation> DefaultEquipmentMit
+        {
+            get { return _defaultEquipmentMit; }
+            set { _defaultEquipmentMit = value; }
+        }
+        public ConstructionAsphaltSetting AsphaltSetting
+        {
+            get { return _asphaltSetting; }
+            set { _asphaltSetting = value; }
+        }
+
+        public void HookEquipAndMit()
+        {
+            ConstructionMitigation.HookEquipAndMit(_asphaltEquip, _mitigation, _defaultEquipmentMit);
+        }
+        public void UnHookEquipAndMit()
+        {
+            ConstructionMitigation.UnHookEquipAndMit(_asphaltEquip, _mitigation);
+        }
+        /// <summary>
+        /// Returns the phase's pounds a day by item: [0] unmitigated, [1] mitigated.
+        /// </summary>
+        public Dictionary<string, ConstructionEmission>[] CalcEmission(int year, int startYear, ConstructionPhaseSetting setting, EquipmentEMS ems,
+            NamedEquipmentEMS namedEMS, float workerLength, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
+            ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
+        {
+            throw new NotImplementedException("Construction emissions: issue 6");
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            if (reader.IsStartElement("EquipmentCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Equipment", _tns))
+                {
+                    while (reader.IsStartElement("Equipment", _tns))
+                    {
+                        ConstructionEquipment item = new ConstructionEquipment();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _asphaltEquip.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("MitigationCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Mitigation", _tns))
+                {
+                    while (reader.IsStartElement("Mitigation", _tns))
+                    {
+                        ConstructionMitigation item = new ConstructionMitigation();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _mitigation.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("AsphaltSetting", _tns))
+            {
+                ((IXmlSerializable)_asphaltSetting).ReadXml(reader);
+            }
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("EquipmentCollection");
+            foreach (ConstructionEquipment item in _asphaltEquip)
+            {
+                writer.WriteStartElement("Equipment");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("MitigationCollection");
+            foreach (ConstructionMitigation item in _mitigation)
+            {
+                writer.WriteStartElement("Mitigation");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("AsphaltSetting");
+            ((IXmlSerializable)_asphaltSetting).WriteXml(writer);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// Acres paved, the off-gassing factor (pounds of ROG per acre) and delivery truck trips per acre.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionAsphaltSetting : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private double _acres;
+        private bool _resetWithLanduse;
+        private float _offGasFactor;
+        private float _truckTripsPerAcre;
+
+        public double Acres
+        {
+            get { return _acres; }
+            set { _acres = value; }
+        }
+        public bool ResetWithLanduse
+        {
+            get { return _resetWithLanduse; }
+            set { _resetWithLanduse = value; }
+        }
+        public float OffGasFactor
+        {
+            get { return _offGasFactor; }
+            set { _offGasFactor = value; }
+        }
+        public float TruckTripsPerAcre
+        {
+            get { return _truckTripsPerAcre; }
+            set { _truckTripsPerAcre = value; }
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            _acres = reader.ReadElementContentAsDouble("Acres", _tns);
+            _resetWithLanduse = reader.ReadElementContentAsBoolean("ResetWithLanduse", _tns);
+            _offGasFactor = reader.ReadElementContentAsFloat("OffGasFactor", _tns);
+            _truckTripsPerAcre = reader.ReadElementContentAsFloat("TruckTripsPerAcre", _tns);
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("Acres", _tns);
+            writer.WriteValue(_acres);
+            writer.WriteEndElement();
+            writer.WriteStartElement("ResetWithLanduse", _tns);
+            writer.WriteValue(_resetWithLanduse);
+            writer.WriteEndElement();
+            writer.WriteStartElement("OffGasFactor", _tns);
+            writer.WriteValue(_offGasFactor);
+            writer.WriteEndElement();
+            writer.WriteStartElement("TruckTripsPerAcre", _tns);
+            writer.WriteValue(_truckTripsPerAcre);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+}

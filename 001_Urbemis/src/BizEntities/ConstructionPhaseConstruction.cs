@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace Urbemis.BizEntities
+{
+    /// <summary>
+    /// A building construction phase: equipment and worker and vendor trips a day per residential unit
+    /// and per 1,000 nonresidential square feet.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionPhaseConstruction : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private string _phaseKey = string.Empty;
+        private List<ConstructionEquipment> _bldgEquip = new List<ConstructionEquipment>();
+        private List<ConstructionMitigation> _mitigation = new List<ConstructionMitigation>();
+        private List<ConstructionMitigation> _defaultEquipmentMit = new List<ConstructionMitigation>();
+        private float _workerTripsPerUnit;
+        private float _workerTripsPer1000SqFt;
+        private float _vendorTripsPerUnit;
+        private float _vendorTripsPer1000SqFt;
+
+        public string PhaseKey
+        {
+            get { return _phaseKey; }
+            set { _phaseKey = value; }
+        }
+        public List<ConstructionEquipment> BldgEquip
+        {
+            get { return _bldgEquip; }
+            set { _bldgEquip = value; }
+        }
+        public List<ConstructionMitigation> Mitigation
+        {
+            get { return _mitigation; }
+            set { _mitigation = value; }
+        }
+        public List<ConstructionMitigation> DefaultEquipmentMit
+        {
+            get { return _defaultEquipmentMit; }
+            set { _defaultEquipmentMit = value; }
+        }
+        public float WorkerTripsPerUnit
+        {
+            get { return _workerTripsPerUnit; }
+            set { _workerTripsPerUnit = value; }
+        }
+        public float WorkerTripsPer1000SqFt
+        {
+            get { return _workerTripsPer1000SqFt; }
+            set { _workerTripsPer1000SqFt = value; }
+        }
+        public float VendorTripsPerUnit
+        {
+            get { return _vendorTripsPerUnit; }
+            set { _vendorTripsPerUnit = value; }
+        }
+        public float VendorTripsPer1000SqFt
+        {
+            get { return _vendorTripsPer1000SqFt; }
+            set { _vendorTripsPer1000SqFt = value; }
+        }
+
+        public void HookEquipAndMit()
+        {
+            ConstructionMitigation.HookEquipAndMit(_bldgEquip, _mitigation, _defaultEquipmentMit);
+        }
+        public void UnHookEquipAndMit()
+        {
+            ConstructionMitigation.UnHookEquipAndMit(_bldgEquip, _mitigation);
+        }
+        /// <summary>
+        /// Returns the phase's pounds a day by item: [0] unmitigated, [1] mitigated.
+        /// </summary>
+        public Dictionary<string, ConstructionEmission>[] CalcEmission(int year, int startYear, ConstructionPhaseSetting setting, EquipmentEMS ems,
+            NamedEquipmentEMS namedEMS, float commercialLength, float workerLength,
+            Dictionary<string, ConstructionEmission> emissionDict, Project openedProject,
+            ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
+        {
+            throw new NotImplementedException("Construction emissions: issue 6");
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            if (reader.IsStartElement("EquipmentCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Equipment", _tns))
+                {
+                    while (reader.IsStartElement("Equipment", _tns))
+                    {
+                        ConstructionEquipment item = new ConstructionEquipment();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _bldgEquip.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("MitigationCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Mitigation", _tns))
+                {
+                    while (reader.IsStartElement("Mitigation", _tns))
+                    {
+                        ConstructionMitigation item = new ConstructionMitigation();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _mitigation.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            _workerTripsPerUnit = reader.ReadElementContentAsFloat("WorkerTripsPerUnit", _tns);
+            _workerTripsPer1000SqFt = reader.ReadElementContentAsFloat("WorkerTripsPer1000SqFt", _tns);
+            _vendorTripsPerUnit = reader.ReadElementContentAsFloat("VendorTripsPerUnit", _tns);
+            _vendorTripsPer1000SqFt = reader.ReadElementContentAsFloat("VendorTripsPer1000SqFt", _tns);
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("EquipmentCollection");
+            foreach (ConstructionEquipment item in _bldgEquip)
+            {
+                writer.WriteStartElement("Equipment");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("MitigationCollection");
+            foreach (ConstructionMitigation item in _mitigation)
+            {
+                writer.WriteStartElement("Mitigation");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("WorkerTripsPerUnit", _tns);
+            writer.WriteValue(_workerTripsPerUnit);
+            writer.WriteEndElement();
+            writer.WriteStartElement("WorkerTripsPer1000SqFt", _tns);
+            writer.WriteValue(_workerTripsPer1000SqFt);
+            writer.WriteEndElement();
+            writer.WriteStartElement("VendorTripsPerUnit", _tns);
+            writer.WriteValue(_vendorTripsPerUnit);
+            writer.WriteEndElement();
+            writer.WriteStartElement("VendorTripsPer1000SqFt", _tns);
+            writer.WriteValue(_vendorTripsPer1000SqFt);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,424 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace Urbemis.BizEntities
+{
+    /// <summary>
+    /// A fine site grading phase: equipment, site acreage and soil hauled.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionPhaseFineGrading : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private string _phaseKey = string.Empty;
+        private List<ConstructionEquipment> _siteEquip = new List<ConstructionEquipment>();
+        private List<ConstructionMitigation> _mitigation = new List<ConstructionMitigation>();
+        private List<ConstructionMitigation> _defaultEquipmentMit = new List<ConstructionMitigation>();
+        private ConstructionSiteAcreage _siteAcreage = new ConstructionSiteAcreage();
+        private ConstructionSiteSoil _siteSoil = new ConstructionSiteSoil();
+
+        public string PhaseKey
+        {
+            get { return _phaseKey; }
+            set { _phaseKey = value; }
+        }
+        public List<ConstructionEquipment> SiteEquip
+        {
+            get { return _siteEquip; }
+            set { _siteEquip = value; }
+        }
+        public List<ConstructionMitigation> Mitigation
+        {
+            get { return _mitigation; }
+            set { _mitigation = value; }
+        }
+        public List<ConstructionMitigation> DefaultEquipmentMit
+        {
+            get { return _defaultEquipmentMit; }
+            set { _defaultEquipmentMit = value; }
+        }
+        public ConstructionSiteAcreage SiteAcreage
+        {
+            get { return _siteAcreage; }
+            set { _siteAcreage = value; }
+        }
+        public ConstructionSiteSoil SiteSoil
+        {
+            get { return _siteSoil; }
+            set { _siteSoil = value; }
+        }
+
+        public void HookEquipAndMit()
+        {
+            ConstructionMitigation.HookEquipAndMit(_siteEquip, _mitigation, _defaultEquipmentMit);
+        }
+        public void UnHookEquipAndMit()
+        {
+            ConstructionMitigation.UnHookEquipAndMit(_siteEquip, _mitigation);
+        }
+        /// <summary>
+        /// Returns the phase's pounds a day by item: [0] unmitigated, [1] mitigated.
+        /// </summary>
+        public Dictionary<string, ConstructionEmission>[] CalcEmission(int year, int startYear, ConstructionPhaseSetting setting, EquipmentEMS ems,
+            NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
+            ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
+        {
+            throw new NotImplementedException("Construction emissions: issue 6");
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            if (reader.IsStartElement("EquipmentCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Equipment", _tns))
+                {
+                    while (reader.IsStartElement("Equipment", _tns))
+                    {
+                        ConstructionEquipment item = new ConstructionEquipment();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _siteEquip.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("MitigationCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Mitigation", _tns))
+                {
+                    while (reader.IsStartElement("Mitigation", _tns))
+                    {
+                        ConstructionMitigation item = new ConstructionMitigation();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _mitigation.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("SiteAcreage", _tns))
+            {
+                ((IXmlSerializable)_siteAcreage).ReadXml(reader);
+            }
+            if (reader.IsStartElement("SiteSoil", _tns))
+            {
+                ((IXmlSerializable)_siteSoil).ReadXml(reader);
+            }
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("EquipmentCollection");
+            foreach (ConstructionEquipment item in _siteEquip)
+            {
+                writer.WriteStartElement("Equipment");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("MitigationCollection");
+            foreach (ConstructionMitigation item in _mitigation)
+            {
+                writer.WriteStartElement("Mitigation");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("SiteAcreage");
+            ((IXmlSerializable)_siteAcreage).WriteXml(writer);
+            writer.WriteEndElement();
+            writer.WriteStartElement("SiteSoil");
+            ((IXmlSerializable)_siteSoil).WriteXml(writer);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// A mass site grading phase: equipment, site acreage and soil hauled.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionPhaseMassGrading : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private string _phaseKey = string.Empty;
+        private List<ConstructionEquipment> _siteEquip = new List<ConstructionEquipment>();
+        private List<ConstructionMitigation> _mitigation = new List<ConstructionMitigation>();
+        private List<ConstructionMitigation> _defaultEquipmentMit = new List<ConstructionMitigation>();
+        private ConstructionSiteAcreage _siteAcreage = new ConstructionSiteAcreage();
+        private ConstructionSiteSoil _siteSoil = new ConstructionSiteSoil();
+
+        public string PhaseKey
+        {
+            get { return _phaseKey; }
+            set { _phaseKey = value; }
+        }
+        public List<ConstructionEquipment> SiteEquip
+        {
+            get { return _siteEquip; }
+            set { _siteEquip = value; }
+        }
+        public List<ConstructionMitigation> Mitigation
+        {
+            get { return _mitigation; }
+            set { _mitigation = value; }
+        }
+        public List<ConstructionMitigation> DefaultEquipmentMit
+        {
+            get { return _defaultEquipmentMit; }
+            set { _defaultEquipmentMit = value; }
+        }
+        public ConstructionSiteAcreage SiteAcreage
+        {
+            get { return _siteAcreage; }
+            set { _siteAcreage = value; }
+        }
+        public ConstructionSiteSoil SiteSoil
+        {
+            get { return _siteSoil; }
+            set { _siteSoil = value; }
+        }
+
+        public void HookEquipAndMit()
+        {
+            ConstructionMitigation.HookEquipAndMit(_siteEquip, _mitigation, _defaultEquipmentMit);
+        }
+        public void UnHookEquipAndMit()
+        {
+            ConstructionMitigation.UnHookEquipAndMit(_siteEquip, _mitigation);
+        }
+        /// <summary>
+        /// Returns the phase's pounds a day by item: [0] unmitigated, [1] mitigated.
+        /// </summary>
+        public Dictionary<string, ConstructionEmission>[] CalcEmission(int year, int startYear, ConstructionPhaseSetting setting, EquipmentEMS ems,
+            NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
+            ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
+        {
+            throw new NotImplementedException("Construction emissions: issue 6");
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            if (reader.IsStartElement("EquipmentCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Equipment", _tns))
+                {
+                    while (reader.IsStartElement("Equipment", _tns))
+                    {
+                        ConstructionEquipment item = new ConstructionEquipment();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _siteEquip.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("MitigationCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Mitigation", _tns))
+                {
+                    while (reader.IsStartElement("Mitigation", _tns))
+                    {
+                        ConstructionMitigation item = new ConstructionMitigation();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _mitigation.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("SiteAcreage", _tns))
+            {
+                ((IXmlSerializable)_siteAcreage).ReadXml(reader);
+            }
+            if (reader.IsStartElement("SiteSoil", _tns))
+            {
+                ((IXmlSerializable)_siteSoil).ReadXml(reader);
+            }
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("EquipmentCollection");
+            foreach (ConstructionEquipment item in _siteEquip)
+            {
+                writer.WriteStartElement("Equipment");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("MitigationCollection");
+            foreach (ConstructionMitigation item in _mitigation)
+            {
+                writer.WriteStartElement("Mitigation");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("SiteAcreage");
+            ((IXmlSerializable)_siteAcreage).WriteXml(writer);
+            writer.WriteEndElement();
+            writer.WriteStartElement("SiteSoil");
+            ((IXmlSerializable)_siteSoil).WriteXml(writer);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// Acres of a grading phase: in all, disturbed a day, and the dust factor in pounds of PM10 per
+    /// disturbed acre a day.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionSiteAcreage : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private double _totalAcreage;
+        private double _totalDisturbed;
+        private bool _resetWithLanduse;
+        private float _dustFactor;
+
+        public double TotalAcreage
+        {
+            get { return _totalAcreage; }
+            set { _totalAcreage = value; }
+        }
+        public double TotalDisturbed
+        {
+            get { return _totalDisturbed; }
+            set { _totalDisturbed = value; }
+        }
+        public bool ResetWithLanduse
+        {
+            get { return _resetWithLanduse; }
+            set { _resetWithLanduse = value; }
+        }
+        public float DustFactor
+        {
+            get { return _dustFactor; }
+            set { _dustFactor = value; }
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            _totalAcreage = reader.ReadElementContentAsDouble("TotalAcreage", _tns);
+            _totalDisturbed = reader.ReadElementContentAsDouble("TotalDisturbed", _tns);
+            _resetWithLanduse = reader.ReadElementContentAsBoolean("ResetWithLanduse", _tns);
+            _dustFactor = reader.ReadElementContentAsFloat("DustFactor", _tns);
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("TotalAcreage", _tns);
+            writer.WriteValue(_totalAcreage);
+            writer.WriteEndElement();
+            writer.WriteStartElement("TotalDisturbed", _tns);
+            writer.WriteValue(_totalDisturbed);
+            writer.WriteEndElement();
+            writer.WriteStartElement("ResetWithLanduse", _tns);
+            writer.WriteValue(_resetWithLanduse);
+            writer.WriteEndElement();
+            writer.WriteStartElement("DustFactor", _tns);
+            writer.WriteValue(_dustFactor);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// Soil hauled by a grading phase: cubic yards in all and a truck's cubic yards a trip. NumberDays
+    /// (work days of the phase) is worked out from the phase key, not saved.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionSiteSoil : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private int _numberDays = 0;
+        private float _cubicYards;
+        private float _truckCapacity;
+
+        public int NumberDays
+        {
+            get { return _numberDays; }
+            set { _numberDays = value; }
+        }
+        public float CubicYards
+        {
+            get { return _cubicYards; }
+            set { _cubicYards = value; }
+        }
+        public float TruckCapacity
+        {
+            get { return _truckCapacity; }
+            set { _truckCapacity = value; }
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            _cubicYards = reader.ReadElementContentAsFloat("CubicYards", _tns);
+            _truckCapacity = reader.ReadElementContentAsFloat("TruckCapacity", _tns);
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("CubicYards", _tns);
+            writer.WriteValue(_cubicYards);
+            writer.WriteEndElement();
+            writer.WriteStartElement("TruckCapacity", _tns);
+            writer.WriteValue(_truckCapacity);
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+}

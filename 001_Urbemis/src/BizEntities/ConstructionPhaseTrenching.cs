@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace Urbemis.BizEntities
+{
+    /// <summary>
+    /// A trenching phase: its equipment.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionPhaseTrenching : IXmlSerializable
+    {
+        private string _tns = "http://urbemis.com/schemas/urbemis9";
+        private string _phaseKey = string.Empty;
+        private List<ConstructionEquipment> _trenchingEquip = new List<ConstructionEquipment>();
+        private List<ConstructionMitigation> _mitigation = new List<ConstructionMitigation>();
+        private List<ConstructionMitigation> _defaultEquipmentMit = new List<ConstructionMitigation>();
+
+        public string PhaseKey
+        {
+            get { return _phaseKey; }
+            set { _phaseKey = value; }
+        }
+        public List<ConstructionEquipment> TrenchingEquip
+        {
+            get { return _trenchingEquip; }
+            set { _trenchingEquip = value; }
+        }
+        public List<ConstructionMitigation> Mitigation
+        {
+            get { return _mitigation; }
+            set { _mitigation = value; }
+        }
+        public List<ConstructionMitigation> DefaultEquipmentMit
+        {
+            get { return _defaultEquipmentMit; }
+            set { _defaultEquipmentMit = value; }
+        }
+
+        public void HookEquipAndMit()
+        {
+            ConstructionMitigation.HookEquipAndMit(_trenchingEquip, _mitigation, _defaultEquipmentMit);
+        }
+        public void UnHookEquipAndMit()
+        {
+            ConstructionMitigation.UnHookEquipAndMit(_trenchingEquip, _mitigation);
+        }
+        /// <summary>
+        /// Returns the phase's pounds a day by item: [0] unmitigated, [1] mitigated.
+        /// </summary>
+        public Dictionary<string, ConstructionEmission>[] CalcEmission(int year, int startYear, ConstructionPhaseSetting setting, EquipmentEMS ems,
+            NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
+            ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
+        {
+            throw new NotImplementedException("Construction emissions: issue 6");
+        }
+
+        #region IXmlSerializable Members
+        XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The caller has the reader on this object's own element; its start and end tags are
+        /// consumed here, and the values must come in the order WriteXml writes them.
+        /// </summary>
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement();
+            if (reader.IsStartElement("EquipmentCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Equipment", _tns))
+                {
+                    while (reader.IsStartElement("Equipment", _tns))
+                    {
+                        ConstructionEquipment item = new ConstructionEquipment();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _trenchingEquip.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("MitigationCollection", _tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Mitigation", _tns))
+                {
+                    while (reader.IsStartElement("Mitigation", _tns))
+                    {
+                        ConstructionMitigation item = new ConstructionMitigation();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        _mitigation.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("EquipmentCollection");
+            foreach (ConstructionEquipment item in _trenchingEquip)
+            {
+                writer.WriteStartElement("Equipment");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("MitigationCollection");
+            foreach (ConstructionMitigation item in _mitigation)
+            {
+                writer.WriteStartElement("Mitigation");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
+        #endregion
+    }
+}

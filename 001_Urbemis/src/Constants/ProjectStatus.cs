@@ -1,0 +1,12 @@
+namespace Urbemis.Constants
+{
+    /// <summary>
+    /// Where the service agent's project stands.
+    /// </summary>
+    public enum ProjectStatus
+    {
+        NoProject,
+        Opened,
+        Created
+    }
+}
