@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml.Serialization;
 using Urbemis.BizEntities;
 using Urbemis.Constants;
 using Urbemis.Services;
@@ -21,6 +22,18 @@ namespace Urbemis.Tests
             string folder = Path.Combine(Path.GetTempPath(), "UrbemisTests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return Path.Combine(folder, name);
+        }
+
+        /// <summary>
+        /// The default file of the data folder, as the agent reads it (ProcessTempPhases takes its
+        /// Construction).
+        /// </summary>
+        public static Project DefaultProject()
+        {
+            using (FileStream stream = File.OpenRead(Path.Combine(DataFolder, DefaultFileDB.DefaultFileName)))
+            {
+                return (Project)new XmlSerializer(typeof(Project)).Deserialize(stream);
+            }
         }
 
         /// <summary>
