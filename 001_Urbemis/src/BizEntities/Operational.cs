@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -20,6 +21,8 @@ namespace Urbemis.BizEntities
         private List<OperationalVehicle> _vehicles = new List<OperationalVehicle>();
         private List<OperationalMitigation> _resMitigation = new List<OperationalMitigation>();
         private List<OperationalMitigation> _nonResMitigation = new List<OperationalMitigation>();
+        // The factor-table pollutants; index p of the rate arrays in CalcEmissions.
+        private static readonly string[] _pollutants = { "ROG", "NOX", "CO", "SO2", "PM10", "CO2", "PM10Tire", "PM10Brake" };
 
         public OperationalYear OperationalYear
         {
@@ -64,11 +67,273 @@ namespace Urbemis.BizEntities
 
         /// <summary>
         /// Fills the vehicle lists of openedProject.Output; defaultFile gives the baseline of the
-        /// changes-to-defaults report.
+        /// changes-to-defaults report. Each land use's trips are split over the three trip types of
+        /// its group (residential: home-work, home-shop, home-other; nonresidential: commute,
+        /// non-work, customer); a trip adds its length times the running factor and one trip-end
+        /// factor. A missing factor table, temperature or line throws.
         /// </summary>
         public void CalcEmissions(Project openedProject, Project defaultFile)
         {
-            throw new NotImplementedException("Vehicle emissions: issue 5");
+            Output output = openedProject.Output;
+            List<OutputOpVehDetailItem>[] detail = { output.OpVehSummer, output.OpVehWinter, output.OpVehAnnual };
+            List<OutputOpVehDetailItem>[] detailMit = { output.OpVehSummerMit, output.OpVehWinterMit, output.OpVehAnnualMit };
+            List<OutputTextLineItem>[] miscInfo = { output.OpVehSummerMiscInfo, output.OpVehWinterMiscInfo, output.OpVehAnnualMiscInfo };
+            // Every list is cleared first, so a second run replaces the results of the first.
+            for (int s = 0; s < 3; s++)
+            {
+                detail[s].Clear();
+                detailMit[s].Clear();
+                miscInfo[s].Clear();
+            }
+            output.OpVehLandUse.Clear();
+            output.OpVehLandUseMit.Clear();
+            output.OpVehTravel.Clear();
+            output.OpVehVehicle.Clear();
+            output.OpVehMitRes.Clear();
+            output.OpVehMitNonRes.Clear();
+            output.OpVehChangesToDefaults.Clear();
+
+            OperationalTripChar[] trips = new OperationalTripChar[6];
+            for (int t = 0; t < 6; t++)
+            {
+                int sortNum = t;
+                trips[t] = _tripChar.Find(delegate(OperationalTripChar c) { return c.SortNum == sortNum; });
+                if (trips[t] == null)
+                    throw new ApplicationException("The trip characteristics have no trip type " + t.ToString() + ".");
+            }
+
+            // rate[g, s, p]: grams of pollutant p per trip of a residential (g = 0) or
+            // nonresidential (g = 1) land use in season s (summer, winter, annual).
+            string[] seasons = { "Summer", "Winter", "Annual" };
+            string[] temps = { _temperatures.AmbientSummer, _temperatures.AmbientWinter, _temperatures.AmbientAnnual };
+            Emfac[] tables = { openedProject.EmfacSummer, openedProject.EmfacWinter, openedProject.EmfacAnnual };
+            double[,,] rate = new double[2, 3, 8];
+            for (int s = 0; s < 3; s++)
+            {
+                if (tables[s] == null)
+                    throw new ApplicationException("There are no vehicle emission factors for the year " + _operationalYear.TargetYear + ".");
+                if (!tables[s].CheckEmfacTempAvailable(temps[s]))
+                    throw new ApplicationException("The " + seasons[s] + " vehicle emission factors of " + _operationalYear.TargetYear +
+                        " have no temperature " + temps[s] + ".");
+                Dictionary<string, Dictionary<int, string>> factors = tables[s].GetIndividualEmfac(temps[s]);
+                for (int t = 0; t < 6; t++)
+                {
+                    // Home-work and commute trips start cold (540 minutes soak), the others warm (60).
+                    int soak = (t == 0 || t == 3) ? 540 : 60;
+                    for (int p = 0; p < 8; p++)
+                    {
+                        double grams = Length(trips[t]) * FleetFactor(factors, "T1:" + _pollutants[p], trips[t].AvgSpeed, temps[s]);
+                        // Tire and brake wear (p 6 and 7) come from the running rows only.
+                        if (p < 6)
+                            grams += FleetFactor(factors, "T2:" + _pollutants[p], soak, temps[s]);
+                        rate[t / 3, s, p] += D(trips[t].PercentTrips) / 100.0 * grams;
+                    }
+                }
+                AddLine(miscInfo[s], "Analysis Year: " + _operationalYear.TargetYear);
+                AddLine(miscInfo[s], "Season: " + seasons[s]);
+                AddLine(miscInfo[s], "Temperature (F): " + temps[s]);
+            }
+
+            double[] reduction = { Reduction(_resMitigation, output.OpVehMitRes), Reduction(_nonResMitigation, output.OpVehMitNonRes) };
+            foreach (LandUse lu in openedProject.LandUses)
+            {
+                int g = lu.LandUseKey <= 8 ? 0 : 1;
+                double tripsPerDay = D(lu.TripRate) * D(lu.UnitAmt);
+                double milesPerTrip = 0;
+                for (int t = 3 * g; t < 3 * g + 3; t++)
+                    milesPerTrip += D(trips[t].PercentTrips) / 100.0 * Length(trips[t]);
+                output.OpVehLandUse.Add(LandUseRow(lu, 1.0, tripsPerDay, milesPerTrip));
+                output.OpVehLandUseMit.Add(LandUseRow(lu, reduction[g], tripsPerDay, milesPerTrip));
+                for (int s = 0; s < 3; s++)
+                {
+                    // Pounds a day in summer and winter, tons a year from the annual table.
+                    double scale = (s == 2 ? 365.0 / 2000.0 : 1.0) / 454.0;
+                    detail[s].Add(DetailRow(lu.LandUseDesc, tripsPerDay * scale, rate, g, s));
+                    detailMit[s].Add(DetailRow(lu.LandUseDesc, tripsPerDay * reduction[g] * scale, rate, g, s));
+                }
+            }
+
+            string[] travelDesc = { "Urban Trip Length (miles)", "Rural Trip Length (miles)", "Trip Speeds (mph)", "% of Trips" };
+            for (int r = 0; r < 4; r++)
+            {
+                double[] v = new double[6];
+                for (int t = 0; t < 6; t++)
+                    v[t] = r == 0 ? D(trips[t].LengthUrban) : r == 1 ? D(trips[t].LengthRural) : r == 2 ? trips[t].AvgSpeed : D(trips[t].PercentTrips);
+                OutputOpVehTravelItem travel = new OutputOpVehTravelItem();
+                travel.ItemDesc = travelDesc[r];
+                travel.HomeWork = v[0];
+                travel.HomeShop = v[1];
+                travel.HomeOther = v[2];
+                travel.Commute = v[3];
+                travel.NonWork = v[4];
+                travel.Customer = v[5];
+                output.OpVehTravel.Add(travel);
+            }
+            foreach (OperationalVehicle veh in _vehicles)
+            {
+                OutputOpVehVehicleItem vehicle = new OutputOpVehVehicleItem();
+                vehicle.ItemDesc = veh.Description;
+                vehicle.PercentType = D(veh.PercentType);
+                vehicle.NonCatalyst = D(veh.NonCatalyst);
+                vehicle.Catalyst = D(veh.Catalyst);
+                vehicle.Diesel = D(veh.Diesel);
+                output.OpVehVehicle.Add(vehicle);
+            }
+            ChangesToDefaults(defaultFile.Operational, output.OpVehChangesToDefaults);
+        }
+
+        private double Length(OperationalTripChar trip)
+        {
+            return D(_urbanRural == "U" ? trip.LengthUrban : trip.LengthRural);
+        }
+
+        /// <summary>
+        /// The fleet-weighted factor of one line: each vehicle type's share of the fleet times the
+        /// blend of its non-catalyst, catalyst and diesel values (type k at 3k, 3k+1, 3k+2).
+        /// </summary>
+        private double FleetFactor(Dictionary<string, Dictionary<int, string>> factors, string table, int key, string temp)
+        {
+            Dictionary<int, string> rows;
+            string line;
+            if (!factors.TryGetValue(table, out rows) || !rows.TryGetValue(key, out line))
+                throw new ApplicationException("The vehicle emission factors have no " + table + " line for " +
+                    (table.StartsWith("T1") ? "speed " + key.ToString() + " mph" : "soak " + key.ToString() + " minutes") +
+                    " at temperature " + temp + ".");
+            string[] v = line.Split(",".ToCharArray());
+            if (v.Length < 3 * _vehicles.Count)
+                throw new ApplicationException("The vehicle emission factors have fewer vehicle types than the fleet.");
+            double sum = 0;
+            for (int k = 0; k < _vehicles.Count; k++)
+            {
+                OperationalVehicle veh = _vehicles[k];
+                sum += D(veh.PercentType) / 100.0 * (D(veh.NonCatalyst) / 100.0 * Parse(v[3 * k]) +
+                    D(veh.Catalyst) / 100.0 * Parse(v[3 * k + 1]) + D(veh.Diesel) / 100.0 * Parse(v[3 * k + 2]));
+            }
+            return sum;
+        }
+
+        /// <summary>
+        /// The inputs are floats; through decimal they keep the value as typed (10.8, not
+        /// 10.800000190734863).
+        /// </summary>
+        private static double D(float value)
+        {
+            return (double)(decimal)value;
+        }
+
+        private static double Parse(string value)
+        {
+            return double.Parse(value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The share of trips left by the switched-on measures; each adds its line to lines.
+        /// </summary>
+        private static double Reduction(List<OperationalMitigation> measures, List<OutputTextLineItem> lines)
+        {
+            double factor = 1.0;
+            foreach (OperationalMitigation m in measures)
+            {
+                if (m.MeasureOn)
+                {
+                    factor *= 1.0 - D(m.PercentReduction) / 100.0;
+                    AddLine(lines, m.Description + ": " + Num(m.PercentReduction) + " percent fewer trips");
+                }
+            }
+            return factor;
+        }
+
+        /// <summary>
+        /// factor is 1 for the unmitigated row, else the share of trips the measures leave.
+        /// </summary>
+        private static OutputOpVehLandUseItem LandUseRow(LandUse lu, double factor, double tripsPerDay, double milesPerTrip)
+        {
+            OutputOpVehLandUseItem row = new OutputOpVehLandUseItem();
+            row.ItemDesc = lu.LandUseDesc;
+            row.Acreage = D(lu.Acreage);
+            row.TripRate = D(lu.TripRate) * factor;
+            row.TripRateUnits = lu.TripRateUnits;
+            row.UnitAmt = D(lu.UnitAmt);
+            row.TotalTrips = tripsPerDay * factor;
+            row.TotalVMT = tripsPerDay * factor * milesPerTrip;
+            return row;
+        }
+
+        /// <summary>
+        /// perTrip turns grams per trip into the row's unit (trips times the unit conversion).
+        /// PM10 is exhaust plus tire and brake wear; PM2.5 takes fixed fractions of each.
+        /// </summary>
+        private static OutputOpVehDetailItem DetailRow(string desc, double perTrip, double[,,] rate, int g, int s)
+        {
+            OutputOpVehDetailItem row = new OutputOpVehDetailItem();
+            row.ItemDesc = desc;
+            row.ROG = perTrip * rate[g, s, 0];
+            row.NOX = perTrip * rate[g, s, 1];
+            row.CO = perTrip * rate[g, s, 2];
+            row.SO2 = perTrip * rate[g, s, 3];
+            row.PM10 = perTrip * (rate[g, s, 4] + rate[g, s, 6] + rate[g, s, 7]);
+            row.PM25 = perTrip * (0.92 * rate[g, s, 4] + 0.25 * rate[g, s, 6] + 0.429 * rate[g, s, 7]);
+            row.CO2 = perTrip * rate[g, s, 5];
+            return row;
+        }
+
+        private void ChangesToDefaults(Operational defaults, List<OutputTextLineItem> lines)
+        {
+            Changed(lines, "Analysis year", defaults.OperationalYear.TargetYear, _operationalYear.TargetYear, "");
+            Changed(lines, "Summer temperature", defaults.Temperatures.AmbientSummer, _temperatures.AmbientSummer, " degrees F");
+            Changed(lines, "Winter temperature", defaults.Temperatures.AmbientWinter, _temperatures.AmbientWinter, " degrees F");
+            Changed(lines, "Annual temperature", defaults.Temperatures.AmbientAnnual, _temperatures.AmbientAnnual, " degrees F");
+            Changed(lines, "Trip lengths", defaults.UrbanRural == "U" ? "urban" : "rural", _urbanRural == "U" ? "urban" : "rural", "");
+            foreach (OperationalTripChar trip in _tripChar)
+            {
+                OperationalTripChar d = defaults.TripChar.Find(delegate(OperationalTripChar c) { return c.SortNum == trip.SortNum; });
+                if (d == null)
+                    continue;
+                Changed(lines, trip.Description + " urban trip length", Num(d.LengthUrban), Num(trip.LengthUrban), " miles");
+                Changed(lines, trip.Description + " rural trip length", Num(d.LengthRural), Num(trip.LengthRural), " miles");
+                Changed(lines, trip.Description + " average speed", d.AvgSpeed.ToString(CultureInfo.InvariantCulture),
+                    trip.AvgSpeed.ToString(CultureInfo.InvariantCulture), " mph");
+                Changed(lines, trip.Description + " share of trips", Num(d.PercentTrips), Num(trip.PercentTrips), " percent");
+            }
+            for (int k = 0; k < _vehicles.Count && k < defaults.Vehicles.Count; k++)
+            {
+                OperationalVehicle v = _vehicles[k], d = defaults.Vehicles[k];
+                Changed(lines, v.Description + " share of the fleet", Num(d.PercentType), Num(v.PercentType), " percent");
+                Changed(lines, v.Description + " non-catalyst share", Num(d.NonCatalyst), Num(v.NonCatalyst), " percent");
+                Changed(lines, v.Description + " catalyst share", Num(d.Catalyst), Num(v.Catalyst), " percent");
+                Changed(lines, v.Description + " diesel share", Num(d.Diesel), Num(v.Diesel), " percent");
+            }
+            MeasureChanges(lines, "Residential", _resMitigation, defaults.ResMitigation);
+            MeasureChanges(lines, "Nonresidential", _nonResMitigation, defaults.NonResMitigation);
+        }
+
+        private static void MeasureChanges(List<OutputTextLineItem> lines, string group, List<OperationalMitigation> measures,
+            List<OperationalMitigation> defaults)
+        {
+            for (int k = 0; k < measures.Count && k < defaults.Count; k++)
+            {
+                string name = group + " measure \"" + measures[k].Description + "\"";
+                Changed(lines, name, defaults[k].MeasureOn ? "on" : "off", measures[k].MeasureOn ? "on" : "off", "");
+                Changed(lines, name + " trip reduction", Num(defaults[k].PercentReduction), Num(measures[k].PercentReduction), " percent");
+            }
+        }
+
+        private static void Changed(List<OutputTextLineItem> lines, string what, string from, string to, string unit)
+        {
+            if (from != to)
+                AddLine(lines, what + " changed from " + from + unit + " to " + to + unit);
+        }
+
+        private static void AddLine(List<OutputTextLineItem> lines, string text)
+        {
+            OutputTextLineItem line = new OutputTextLineItem();
+            line.ItemDesc = text;
+            lines.Add(line);
+        }
+
+        private static string Num(float value)
+        {
+            return value.ToString(CultureInfo.InvariantCulture);
         }
 
         #region IXmlSerializable Members
