@@ -52,12 +52,32 @@ namespace Urbemis.BizEntities
         /// </summary>
         public OutputAreaSourceDetailItem[] CalcEmissions(Project openedProject, ref List<OutputAreaSourceMit> summerDesc, ref List<OutputAreaSourceMit> winterDesc, ref List<OutputAreaSourceMit> annualDesc)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            // VOC content (grams per liter) of the analysis year, weighted by the days each rule covers
+            int targetYear = Convert.ToInt32(openedProject.Operational.OperationalYear.TargetYear);
+            Dictionary<int, float> pieces = EmissionCalc.CalcRuleDays(openedProject.AreaSource.CoatingRules, new DateTime(targetYear, 1, 1), new DateTime(targetYear, 12, 31));
+            double days = 0, dayVoc = 0;
+            foreach (KeyValuePair<int, float> piece in pieces)
+            {
+                days += piece.Key;
+                dayVoc += piece.Key * (double)piece.Value;
+            }
+            double voc = days > 0 ? dayVoc / days : 0;
+            // square feet repainted a year -> gallons -> pounds (3.785 liters a gallon, 454 grams a pound)
+            double area = openedProject.ResUnits * _residentialArea + openedProject.NonResSquareFootage / 1000 * _nonResidentialArea;
+            double gallons = _coveragePerGallon > 0 ? area / _coveragePerGallon : 0;
+            double[] yearly = new double[7];
+            yearly[0] = gallons * 3.785 * voc / 454;
+            double[] day = AreaSourceRows.Scale(yearly, 1 / 365.0);
+            AreaSourceRows.AddMitigation("Architectural Coatings", _mitigationOn, _mitigationPercent, summerDesc, winterDesc, annualDesc);
+            return AreaSourceRows.Build("Architectural Coatings", day, day, AreaSourceRows.Scale(yearly, 1 / 2000.0), _mitigationOn, _mitigationPercent);
         }
 
         public void ChangesToDefaults(AreaSourceCoating defaultValues, ref List<OutputTextLineItem> changesToDefaults)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            AreaSourceRows.AddChange(changesToDefaults, "Residential area repainted", defaultValues.ResidentialArea, _residentialArea, " square feet per unit per year");
+            AreaSourceRows.AddChange(changesToDefaults, "Nonresidential area repainted", defaultValues.NonResidentialArea, _nonResidentialArea, " square feet per 1000 square feet per year");
+            AreaSourceRows.AddChange(changesToDefaults, "Coating coverage", defaultValues.CoveragePerGallon, _coveragePerGallon, " square feet per gallon");
+            AreaSourceRows.AddMitigationChanges(changesToDefaults, "Architectural coatings", defaultValues.MitigationOn, _mitigationOn, defaultValues.MitigationPercent, _mitigationPercent);
         }
 
         #region IXmlSerializable Members

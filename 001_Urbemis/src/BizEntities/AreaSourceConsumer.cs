@@ -33,12 +33,15 @@ namespace Urbemis.BizEntities
         /// </summary>
         public OutputAreaSourceDetailItem[] CalcEmissions(Project openedProject)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            double[] day = new double[7];
+            day[0] = openedProject.ResUnits * _residentialROG + openedProject.NonResSquareFootage / 1000 * _nonResidentialROG;
+            return AreaSourceRows.Build("Consumer Products", day, day, AreaSourceRows.Scale(day, 365.0 / 2000), false, 0);
         }
 
         public void ChangesToDefaults(AreaSourceConsumer defaultValues, ref List<OutputTextLineItem> changesToDefaults)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            AreaSourceRows.AddChange(changesToDefaults, "Consumer products residential ROG", defaultValues.ResidentialROG, _residentialROG, " pounds per unit per day");
+            AreaSourceRows.AddChange(changesToDefaults, "Consumer products nonresidential ROG", defaultValues.NonResidentialROG, _nonResidentialROG, " pounds per 1000 square feet per day");
         }
 
         #region IXmlSerializable Members

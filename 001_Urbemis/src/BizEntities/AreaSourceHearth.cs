@@ -52,12 +52,55 @@ namespace Urbemis.BizEntities
         /// </summary>
         public OutputAreaSourceDetailItem[] CalcEmissions(Project openedProject, ref List<OutputAreaSourceMit> winterDesc, ref List<OutputAreaSourceMit> annualDesc)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            AreaSourceWoodStove stats = openedProject.AreaSource.WoodStoveStats;
+            AreaSourceWoodFireplace fireplace = openedProject.AreaSource.WoodFireplace;
+            AreaSourceNGFireplace gas = openedProject.AreaSource.NaturalGasFireplace;
+            // Wood (tons a year) and gas (million cubic feet a year) as UrbemisSingleRun.CalculateHearthUsages
+            // computes them: a cord is PoundsInCord / 2000 tons, gas is 1,020 Btu a cubic foot.
+            double stoveTons = 0, fireplaceTons = 0;
+            if (stats.WoodStoveUsage > 0.0)
+                stoveTons = stats.WoodBurned * (Convert.ToDouble(stats.PoundsInCord) / 2000) * (openedProject.ResUnits * (_woodStoves / 100.0f));
+            if (fireplace.WoodStoveUsage > 0.0)
+                fireplaceTons = fireplace.WoodBurned * (Convert.ToDouble(fireplace.PoundsInCord) / 2000) * (openedProject.ResUnits * (_woodFireplaces / 100.0f));
+            double sfGas = gas.SFUsagePerDay * gas.SFUsagePerYear * gas.SFStoveSize * openedProject.SingleFamilyUnits * (_gasFireplaces / 100.0f) / (1000000.0 * 1020);
+            double mfGas = gas.MFUsagePerDay * gas.MFUsagePerYear * gas.MFStoveSize * openedProject.MultiFamilyUnits * (_gasFireplaces / 100.0f) / (1000000.0 * 1020);
+
+            // pounds per ton: the stove types weighted by their share of the stoves
+            double[] stoveFactors = new double[7];
+            foreach (AreaSourceWoodStoveType stove in openedProject.AreaSource.WoodStoves)
+            {
+                double[] f = { stove.ROG, stove.NOX, stove.CO, stove.SO2, stove.PM10, stove.PM25, stove.CO2 };
+                for (int i = 0; i < 7; i++)
+                {
+                    stoveFactors[i] += stove.StovePercent * f[i];
+                }
+            }
+            double[] fireplaceFactors = { fireplace.ROG, fireplace.NOX, fireplace.CO, fireplace.SO2, fireplace.PM10, fireplace.PM25, fireplace.CO2 };
+            double[] gasFactors = { gas.ROG, gas.NOX, gas.CO, gas.SO2, gas.PM10, gas.PM25, gas.CO2 };
+
+            // winter pounds a day: each year total spread over its days of use; no summer burning
+            double[] winter = new double[7], annual = new double[7];
+            for (int i = 0; i < 7; i++)
+            {
+                winter[i] = PerDay(stoveTons * stoveFactors[i], stats.WoodStoveUsage) + PerDay(fireplaceTons * fireplaceFactors[i], fireplace.WoodStoveUsage)
+                    + PerDay(sfGas * gasFactors[i], gas.SFUsagePerYear) + PerDay(mfGas * gasFactors[i], gas.MFUsagePerYear);
+                annual[i] = (stoveTons * stoveFactors[i] + fireplaceTons * fireplaceFactors[i] + (sfGas + mfGas) * gasFactors[i]) / 2000;
+            }
+            AreaSourceRows.AddMitigation("Hearth", _mitigationOn, _mitigationPercent, winterDesc, annualDesc);
+            return AreaSourceRows.Build("Hearth", new double[7], winter, annual, _mitigationOn, _mitigationPercent);
+        }
+
+        private static double PerDay(double yearly, float daysOfUse)
+        {
+            return daysOfUse > 0 ? yearly / daysOfUse : 0;
         }
 
         public void ChangesToDefaults(AreaSourceHearth defaultValues, ref List<OutputTextLineItem> changesToDefaults)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            AreaSourceRows.AddChange(changesToDefaults, "Residential units with wood stoves", defaultValues.WoodStoves, _woodStoves, " percent");
+            AreaSourceRows.AddChange(changesToDefaults, "Residential units with wood fireplaces", defaultValues.WoodFireplaces, _woodFireplaces, " percent");
+            AreaSourceRows.AddChange(changesToDefaults, "Residential units with natural gas fireplaces", defaultValues.GasFireplaces, _gasFireplaces, " percent");
+            AreaSourceRows.AddMitigationChanges(changesToDefaults, "Hearth", defaultValues.MitigationOn, _mitigationOn, defaultValues.MitigationPercent, _mitigationPercent);
         }
 
         #region IXmlSerializable Members

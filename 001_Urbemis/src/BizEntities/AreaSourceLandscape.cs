@@ -82,12 +82,21 @@ namespace Urbemis.BizEntities
         /// </summary>
         public OutputAreaSourceDetailItem[] CalcEmissions(Project openedProject, ref List<OutputAreaSourceMit> summerDesc, ref List<OutputAreaSourceMit> annualDesc)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            double[] summer = AreaSourceRows.Scale(Factors(), openedProject.ResUnits);
+            AreaSourceRows.AddMitigation("Landscape", _mitigationOn, _mitigationPercent, summerDesc, annualDesc);
+            return AreaSourceRows.Build("Landscape", summer, new double[7], AreaSourceRows.Scale(summer, _daysPerYear / 2000.0), _mitigationOn, _mitigationPercent);
         }
 
         public void ChangesToDefaults(AreaSourceLandscape defaultValues, ref List<OutputTextLineItem> changesToDefaults)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            AreaSourceRows.AddChange(changesToDefaults, "Landscape equipment days of use", defaultValues.DaysPerYear, _daysPerYear, " days per year");
+            AreaSourceRows.AddFactorChanges(changesToDefaults, "Landscape", defaultValues.Factors(), Factors(), " pounds per unit per day");
+            AreaSourceRows.AddMitigationChanges(changesToDefaults, "Landscape", defaultValues.MitigationOn, _mitigationOn, defaultValues.MitigationPercent, _mitigationPercent);
+        }
+
+        private double[] Factors()
+        {
+            return new double[] { _rog, _nox, _co, _so2, _pm10, _pm25, _co2 };
         }
 
         #region IXmlSerializable Members

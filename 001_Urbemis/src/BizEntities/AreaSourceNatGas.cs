@@ -88,12 +88,24 @@ namespace Urbemis.BizEntities
         /// </summary>
         public OutputAreaSourceDetailItem[] CalcEmissions(Project openedProject, ref List<OutputAreaSourceMit> summerDesc, ref List<OutputAreaSourceMit> winterDesc, ref List<OutputAreaSourceMit> annualDesc)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            // cubic feet a month -> million cubic feet a day
+            double mmcfPerDay = (openedProject.ResUnits * _residentialUse + openedProject.NonResSquareFootage / 1000 * _nonResidentialUse) * 12 / 365 / 1000000;
+            double[] day = AreaSourceRows.Scale(Factors(), mmcfPerDay);
+            AreaSourceRows.AddMitigation("Natural Gas", _mitigationOn, _mitigationPercent, summerDesc, winterDesc, annualDesc);
+            return AreaSourceRows.Build("Natural Gas", day, day, AreaSourceRows.Scale(day, 365.0 / 2000), _mitigationOn, _mitigationPercent);
         }
 
         public void ChangesToDefaults(AreaSourceNatGas defaultValues, ref List<OutputTextLineItem> changesToDefaults)
         {
-            throw new NotImplementedException("Area-source emissions: issue 4");
+            AreaSourceRows.AddChange(changesToDefaults, "Residential natural gas use", defaultValues.ResidentialUse, _residentialUse, " cubic feet per unit per month");
+            AreaSourceRows.AddChange(changesToDefaults, "Nonresidential natural gas use", defaultValues.NonResidentialUse, _nonResidentialUse, " cubic feet per 1000 square feet per month");
+            AreaSourceRows.AddFactorChanges(changesToDefaults, "Natural gas", defaultValues.Factors(), Factors(), " pounds per million cubic feet");
+            AreaSourceRows.AddMitigationChanges(changesToDefaults, "Natural gas", defaultValues.MitigationOn, _mitigationOn, defaultValues.MitigationPercent, _mitigationPercent);
+        }
+
+        private double[] Factors()
+        {
+            return new double[] { _rog, _nox, _co, _so2, _pm10, _pm25, _co2 };
         }
 
         #region IXmlSerializable Members
@@ -160,5 +172,88 @@ namespace Urbemis.BizEntities
             writer.WriteEndElement();
         }
         #endregion
+    }
+
+    /// <summary>
+    /// Shared by the area modules. Pollutant arrays are ordered ROG, NOX, CO, SO2, PM10, PM25, CO2.
+    /// </summary>
+    internal static class AreaSourceRows
+    {
+        private static readonly string[] _names = { "ROG", "NOX", "CO", "SO2", "PM10", "PM2.5", "CO2" };
+
+        /// <summary>
+        /// Six new rows in AreaSource.BlankEmissions' order; each mitigated row is its unmitigated row
+        /// x (1 - percent / 100) when the measure is on.
+        /// </summary>
+        internal static OutputAreaSourceDetailItem[] Build(string itemDesc, double[] summer, double[] winter, double[] annual, bool mitigationOn, float mitigationPercent)
+        {
+            double mitigated = mitigationOn ? 1 - mitigationPercent / 100.0 : 1;
+            double[][] seasons = { summer, winter, annual };
+            OutputAreaSourceDetailItem[] rows = new OutputAreaSourceDetailItem[6];
+            for (int i = 0; i < 6; i++)
+            {
+                double[] v = Scale(seasons[i / 2], i % 2 == 1 ? mitigated : 1);
+                OutputAreaSourceDetailItem row = new OutputAreaSourceDetailItem();
+                row.ItemDesc = itemDesc;
+                row.ROG = v[0];
+                row.NOX = v[1];
+                row.CO = v[2];
+                row.SO2 = v[3];
+                row.PM10 = v[4];
+                row.PM25 = v[5];
+                row.CO2 = v[6];
+                rows[i] = row;
+            }
+            return rows;
+        }
+
+        internal static double[] Scale(double[] values, double factor)
+        {
+            double[] result = new double[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                result[i] = values[i] * factor;
+            }
+            return result;
+        }
+
+        internal static void AddMitigation(string itemDesc, bool mitigationOn, float mitigationPercent, params List<OutputAreaSourceMit>[] lists)
+        {
+            if (!mitigationOn)
+                return;
+            foreach (List<OutputAreaSourceMit> list in lists)
+            {
+                OutputAreaSourceMit item = new OutputAreaSourceMit();
+                item.ItemDesc = itemDesc + ": " + mitigationPercent.ToString() + "% reduction";
+                list.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Adds "what changed from A units to B units" when the two values differ.
+        /// </summary>
+        internal static void AddChange(List<OutputTextLineItem> changes, string what, object defaultValue, object value, string units)
+        {
+            if (defaultValue.Equals(value))
+                return;
+            OutputTextLineItem line = new OutputTextLineItem();
+            line.ItemDesc = what + " changed from " + defaultValue.ToString() + units + " to " + value.ToString() + units;
+            changes.Add(line);
+        }
+
+        internal static void AddFactorChanges(List<OutputTextLineItem> changes, string what, double[] defaultFactors, double[] factors, string units)
+        {
+            for (int i = 0; i < _names.Length; i++)
+            {
+                // the factors are floats: back to float so that they print as entered
+                AddChange(changes, what + " " + _names[i] + " emission factor", (float)defaultFactors[i], (float)factors[i], units);
+            }
+        }
+
+        internal static void AddMitigationChanges(List<OutputTextLineItem> changes, string what, bool defaultOn, bool on, float defaultPercent, float percent)
+        {
+            AddChange(changes, what + " mitigation", defaultOn ? "on" : "off", on ? "on" : "off", "");
+            AddChange(changes, what + " mitigation reduction", defaultPercent, percent, " percent");
+        }
     }
 }
