@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -353,6 +354,181 @@ namespace Urbemis.BizEntities
         {
             get { return _acres; }
             set { _acres = value; }
+        }
+    }
+
+    /// <summary>
+    /// What the phases share when they work out their pounds a day by item: the pair of item
+    /// dictionaries ([0] unmitigated, [1] mitigated), the description lines of the first calendar
+    /// year, off-road exhaust, dust, truck travel and trips.
+    /// </summary>
+    internal static class ConstructionPhaseCalc
+    {
+        /// <summary>
+        /// The mitigated dictionary is a dictionary of its own only when the phase's mitigation is
+        /// on (1); otherwise both entries are the same dictionary.
+        /// </summary>
+        public static Dictionary<string, ConstructionEmission>[] NewDicts(int mitSetting)
+        {
+            Dictionary<string, ConstructionEmission>[] dicts = new Dictionary<string, ConstructionEmission>[2];
+            dicts[0] = new Dictionary<string, ConstructionEmission>();
+            dicts[1] = mitSetting == 1 ? new Dictionary<string, ConstructionEmission>() : dicts[0];
+            return dicts;
+        }
+        public static void Add(Dictionary<string, ConstructionEmission>[] dicts, string item,
+            ConstructionEmission unmitigated, ConstructionEmission mitigated)
+        {
+            dicts[0].Add(item, unmitigated);
+            if (dicts[1] != dicts[0])
+                dicts[1].Add(item, mitigated);
+        }
+        public static void Describe(List<OutputConstructionTextItem> desc, string text)
+        {
+            OutputConstructionTextItem item = new OutputConstructionTextItem();
+            item.ItemDesc = text;
+            desc.Add(item);
+        }
+        public static string Format(double value)
+        {
+            return value.ToString("0.##", CultureInfo.InvariantCulture);
+        }
+        /// <summary>
+        /// A total of the phase spread over its work days (both ends counted); 0 without work days.
+        /// </summary>
+        public static double PerDay(double total, ConstructionPhaseSetting setting)
+        {
+            double days = DateCalc.CalcNumDaysFromKey(setting.PhaseKey, setting.WorkDaysPerWeek);
+            return days > 0 ? total / days : 0;
+        }
+        /// <summary>
+        /// In the first calendar year only (returns whether it is): the phase's heading in desc and,
+        /// with its mitigation on, the heading and the measures switched on in mitDesc ("OF"
+        /// measures under the equipment in use of their row, the others under "Fugitive Dust").
+        /// </summary>
+        public static bool Start(int year, int startYear, ConstructionPhaseSetting setting, List<ConstructionEquipment> equip,
+            List<ConstructionMitigation> mit, List<OutputConstructionTextItem> desc, List<OutputConstructionTextItem> mitDesc, int mitSetting)
+        {
+            if (year != startYear)
+                return false;
+            string heading = setting.PhaseDesc + " " + setting.StartDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) +
+                "-" + setting.EndDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
+            Describe(desc, heading);
+            if (mitSetting == 1 && mit != null)
+            {
+                Describe(mitDesc, heading);
+                foreach (ConstructionMitigation m in mit)
+                {
+                    string source = "Fugitive Dust";
+                    if (m.GroupID == "OF")
+                    {
+                        ConstructionEquipment e = equip.Find(delegate(ConstructionEquipment p)
+                            { return p.OrderForDisplay == m.OrderForDisplay && p.EquipmentAmount > 0; });
+                        if (e == null)
+                            continue;
+                        source = e.EquipmentType;
+                    }
+                    foreach (ConstructionMitMeasure measure in m.Measures)
+                    {
+                        if (measure.MeasureON)
+                            Describe(mitDesc, source + ": " + measure.Description + " (NOX " + Format(measure.NOX) + "%, PM10 " +
+                                Format(measure.PM10) + "%, PM25 " + Format(measure.PM25) + "%)");
+                    }
+                }
+            }
+            return true;
+        }
+        /// <summary>
+        /// "Off Road Diesel": the default equipment factors for an empty or "DefaultEquipList" named
+        /// list, else the named equipment factors; the mitigated side with the phase's "OF" measures.
+        /// </summary>
+        public static void AddOffRoad(int year, int startYear, ConstructionPhaseSetting setting, List<ConstructionEquipment> equip,
+            List<ConstructionMitigation> mit, EquipmentEMS ems, NamedEquipmentEMS namedEMS,
+            Dictionary<string, ConstructionEmission>[] dicts, ref List<OutputConstructionTextItem> desc)
+        {
+            ConstructionEmission unmitigated, mitigated = null;
+            bool mitOn = dicts[1] != dicts[0];
+            if (setting.NamedEquipment == string.Empty || setting.NamedEquipment == "DefaultEquipList")
+            {
+                unmitigated = EmissionCalc.CalcOffRoad(year, startYear, equip, ems, ref desc);
+                if (mitOn)
+                    mitigated = EmissionCalc.CalcOffRoadMit(year, equip, ems, mit);
+            }
+            else
+            {
+                unmitigated = EmissionCalc.CalcOffRoad(year, startYear, equip, namedEMS, ref desc);
+                if (mitOn)
+                    mitigated = EmissionCalc.CalcOffRoadMit(year, equip, namedEMS, mit);
+            }
+            Add(dicts, "Off Road Diesel", unmitigated, mitigated);
+        }
+        /// <summary>
+        /// "Fugitive Dust" of pm10 pounds a day and its "Demo Dust Avg Daily" of pm10Avg, the
+        /// phase's average a day that the annual output takes; PM2.5 dust is 0.208 of PM10 dust.
+        /// The measures switched on outside group "OF" cut the mitigated side, compounding.
+        /// </summary>
+        public static void AddDust(Dictionary<string, ConstructionEmission>[] dicts, double pm10, double pm10Avg,
+            List<ConstructionMitigation> mit)
+        {
+            double f10 = 1, f25 = 1;
+            foreach (ConstructionMitigation m in mit)
+            {
+                if (m.GroupID == "OF")
+                    continue;
+                foreach (ConstructionMitMeasure measure in m.Measures)
+                {
+                    if (measure.MeasureON)
+                    {
+                        f10 = f10 * (1 - measure.PM10 / 100.0);
+                        f25 = f25 * (1 - measure.PM25 / 100.0);
+                    }
+                }
+            }
+            Add(dicts, "Fugitive Dust", Dust(pm10, 1, 1), Dust(pm10, f10, f25));
+            Add(dicts, "Demo Dust Avg Daily", Dust(pm10Avg, 1, 1), Dust(pm10Avg, f10, f25));
+        }
+        private static ConstructionEmission Dust(double pm10, double f10, double f25)
+        {
+            ConstructionEmission e = new ConstructionEmission();
+            e.PM10Dust = pm10 * f10;
+            e.PM10 = e.PM10Dust;
+            e.PM25Dust = 0.208 * pm10 * f25;
+            e.PM25 = e.PM25Dust;
+            return e;
+        }
+        /// <summary>
+        /// "On Road Diesel": haul or delivery trucks driving milesPerDay on the "OnRoad" factors.
+        /// </summary>
+        public static void AddOnRoad(bool first, Dictionary<string, ConstructionEmission>[] dicts, List<OutputConstructionTextItem> desc,
+            double milesPerDay, Dictionary<string, ConstructionEmission> emissionDict)
+        {
+            ConstructionEmission e = EmissionCalc.CalcOnRoad(milesPerDay, emissionDict["OnRoad"]);
+            Add(dicts, "On Road Diesel", e, e);
+            if (first)
+                Describe(desc, "On Road Truck Travel: " + Format(milesPerDay) + " miles a day");
+        }
+        /// <summary>
+        /// An item of trips, the same on both sides, described as tripsPerDay a day.
+        /// </summary>
+        public static void AddTrips(bool first, Dictionary<string, ConstructionEmission>[] dicts, List<OutputConstructionTextItem> desc,
+            string item, double tripsPerDay, ConstructionEmission e)
+        {
+            Add(dicts, item, e, e);
+            if (first)
+                Describe(desc, item + ": " + Format(tripsPerDay) + " a day");
+        }
+        /// <summary>
+        /// "Worker Trips" of the equipment's crew: 1.25 workers a piece of equipment.
+        /// </summary>
+        public static void AddWorkerTrips(bool first, Dictionary<string, ConstructionEmission>[] dicts, List<OutputConstructionTextItem> desc,
+            float tripLength, List<ConstructionEquipment> equip, Dictionary<string, ConstructionEmission> emissionDict)
+        {
+            double workers = 0;
+            foreach (ConstructionEquipment e in equip)
+            {
+                workers += e.EquipmentAmount * 1.25;
+            }
+            AddTrips(first, dicts, desc, "Worker Trips", workers,
+                EmissionCalc.CalcWorkerTrip(tripLength, equip, emissionDict["Worker"], emissionDict["Worker2"]));
         }
     }
 }

@@ -180,9 +180,19 @@ namespace Urbemis.BizEntities
             set { _measures = value; }
         }
 
+        /// <summary>
+        /// The copy gets its own list of copied measures, so switching a measure of one phase leaves
+        /// the named list it came from, and the other phases, alone.
+        /// </summary>
         public ConstructionMitigation ShallowCopy()
         {
-            return (ConstructionMitigation)this.MemberwiseClone();
+            ConstructionMitigation copy = (ConstructionMitigation)this.MemberwiseClone();
+            copy._measures = new List<ConstructionMitMeasure>();
+            foreach (ConstructionMitMeasure m in _measures)
+            {
+                copy._measures.Add(m.ShallowCopy());
+            }
+            return copy;
         }
 
         /// <summary>

@@ -60,7 +60,19 @@ namespace Urbemis.BizEntities
             NamedEquipmentEMS namedEMS, float workerLength, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
             ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
         {
-            throw new NotImplementedException("Construction emissions: issue 6");
+            Dictionary<string, ConstructionEmission>[] dicts = ConstructionPhaseCalc.NewDicts(mitSetting);
+            bool first = ConstructionPhaseCalc.Start(year, startYear, setting, _asphaltEquip, _mitigation, desc, mitDesc, mitSetting);
+            // The off-gassing of the paved acres is spread over the phase's work days.
+            ConstructionEmission offGas = new ConstructionEmission();
+            offGas.ROG = ConstructionPhaseCalc.PerDay(_asphaltSetting.Acres * _asphaltSetting.OffGasFactor, setting);
+            ConstructionPhaseCalc.Add(dicts, "Asphalt Offgas", offGas, offGas);
+            if (first)
+                ConstructionPhaseCalc.Describe(desc, "Asphalt Offgas: " + ConstructionPhaseCalc.Format(_asphaltSetting.Acres) + " acres paved");
+            ConstructionPhaseCalc.AddOffRoad(year, startYear, setting, _asphaltEquip, _mitigation, ems, namedEMS, dicts, ref desc);
+            double trips = ConstructionPhaseCalc.PerDay(_asphaltSetting.Acres * _asphaltSetting.TruckTripsPerAcre, setting);
+            ConstructionPhaseCalc.AddOnRoad(first, dicts, desc, trips * 2 * commercialLength, emissionDict);
+            ConstructionPhaseCalc.AddWorkerTrips(first, dicts, desc, workerLength, _asphaltEquip, emissionDict);
+            return dicts;
         }
 
         #region IXmlSerializable Members

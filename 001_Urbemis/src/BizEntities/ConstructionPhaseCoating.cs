@@ -34,7 +34,33 @@ namespace Urbemis.BizEntities
             float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
             ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
         {
-            throw new NotImplementedException("Construction emissions: issue 6");
+            Dictionary<string, ConstructionEmission>[] dicts = ConstructionPhaseCalc.NewDicts(mitSetting);
+            bool first = ConstructionPhaseCalc.Start(year, startYear, setting, null, null, desc, mitDesc, mitSetting);
+            // The project's coated square feet in gallons, at the VOC content (grams a litre) of
+            // the rules weighted by their work days within the phase.
+            AreaSourceCoating coating = openedProject.AreaSource.Coating;
+            double area = openedProject.ResUnits * coating.ResidentialArea +
+                openedProject.NonResSquareFootage / 1000.0 * coating.NonResidentialArea;
+            double gallons = coating.CoveragePerGallon > 0 ? area / coating.CoveragePerGallon : 0;
+            Dictionary<int, float> pieces = EmissionCalc.CalcRuleDaysConst(openedProject.AreaSource.CoatingRules,
+                setting.StartDate, setting.EndDate, setting.WorkDaysPerWeek);
+            double days = 0, voc = 0;
+            foreach (KeyValuePair<int, float> piece in pieces)
+            {
+                days += piece.Key;
+                voc += piece.Key * piece.Value;
+            }
+            if (days > 0)
+                voc = voc / days;
+            ConstructionEmission rog = new ConstructionEmission();
+            rog.ROG = ConstructionPhaseCalc.PerDay(gallons * 3.785 * voc / 454.0, setting);
+            ConstructionPhaseCalc.Add(dicts, "Architectural Coating", rog, rog);
+            if (first)
+                ConstructionPhaseCalc.Describe(desc, "Architectural Coating: " + ConstructionPhaseCalc.Format(area) +
+                    " square feet at " + ConstructionPhaseCalc.Format(voc) + " grams of VOC a litre");
+            ConstructionPhaseCalc.AddTrips(first, dicts, desc, "Worker Trips", _workerTripsPerDay,
+                EmissionCalc.CalcBldgWorkerTrip(commercialLength, _workerTripsPerDay, emissionDict["Worker"], emissionDict["Worker2"]));
+            return dicts;
         }
 
         #region IXmlSerializable Members

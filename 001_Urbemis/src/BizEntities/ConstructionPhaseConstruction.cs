@@ -80,7 +80,21 @@ namespace Urbemis.BizEntities
             Dictionary<string, ConstructionEmission> emissionDict, Project openedProject,
             ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
         {
-            throw new NotImplementedException("Construction emissions: issue 6");
+            Dictionary<string, ConstructionEmission>[] dicts = ConstructionPhaseCalc.NewDicts(mitSetting);
+            bool first = ConstructionPhaseCalc.Start(year, startYear, setting, _bldgEquip, _mitigation, desc, mitDesc, mitSetting);
+            ConstructionPhaseCalc.AddOffRoad(year, startYear, setting, _bldgEquip, _mitigation, ems, namedEMS, dicts, ref desc);
+            // Trips a day per residential unit and per 1,000 nonresidential square feet of the project.
+            double nonRes = openedProject.NonResSquareFootage / 1000.0;
+            double workers = openedProject.ResUnits * _workerTripsPerUnit + nonRes * _workerTripsPer1000SqFt;
+            ConstructionPhaseCalc.AddTrips(first, dicts, desc, "Worker Trips", workers,
+                EmissionCalc.CalcBldgWorkerTrip(workerLength, workers, emissionDict["Worker"], emissionDict["Worker2"]));
+            double resVendors = openedProject.ResUnits * _vendorTripsPerUnit;
+            double comVendors = nonRes * _vendorTripsPer1000SqFt;
+            ConstructionPhaseCalc.AddTrips(first, dicts, desc, "Vendor Trips", resVendors + comVendors,
+                EmissionCalc.CalcBldgVendorTrip(commercialLength, resVendors, comVendors, 0, emissionDict["VendorRes"],
+                emissionDict["VendorCom"], emissionDict["VendorInd"], emissionDict["VendorRes2"], emissionDict["VendorCom2"],
+                emissionDict["VendorInd2"]));
+            return dicts;
         }
 
         #region IXmlSerializable Members

@@ -79,7 +79,19 @@ namespace Urbemis.BizEntities
             NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
             ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
         {
-            throw new NotImplementedException("Construction emissions: issue 6");
+            Dictionary<string, ConstructionEmission>[] dicts = ConstructionPhaseCalc.NewDicts(mitSetting);
+            bool first = ConstructionPhaseCalc.Start(year, startYear, setting, _demoExhaust, _mitigation, desc, mitDesc, mitSetting);
+            ConstructionPhaseCalc.AddDust(dicts, _buildingVolumePerDay / 1000.0 * _dustFactor,
+                ConstructionPhaseCalc.PerDay(_buildingVolumeTotal / 1000.0 * _dustFactor, setting), _mitigation);
+            if (first)
+                ConstructionPhaseCalc.Describe(desc, "Fugitive Dust: " + ConstructionPhaseCalc.Format(_buildingVolumePerDay) +
+                    " cubic feet of building volume a day");
+            ConstructionPhaseCalc.AddOffRoad(year, startYear, setting, _demoExhaust, _mitigation, ems, namedEMS, dicts, ref desc);
+            // Debris haul: the day's volume in truck loads, each a round trip.
+            double trips = _volumePerTruckTrip > 0 ? _buildingVolumePerDay / _volumePerTruckTrip : 0;
+            ConstructionPhaseCalc.AddOnRoad(first, dicts, desc, trips * 2 * commercialLength, emissionDict);
+            ConstructionPhaseCalc.AddWorkerTrips(first, dicts, desc, commercialLength, _demoExhaust, emissionDict);
+            return dicts;
         }
 
         #region IXmlSerializable Members

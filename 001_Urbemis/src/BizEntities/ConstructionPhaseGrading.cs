@@ -66,7 +66,34 @@ namespace Urbemis.BizEntities
             NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
             ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
         {
-            throw new NotImplementedException("Construction emissions: issue 6");
+            return CalcGrading(year, startYear, setting, ems, namedEMS, commercialLength, emissionDict, ref desc, mitDesc, mitSetting,
+                _siteEquip, _mitigation, _siteAcreage, null);
+        }
+        /// <summary>
+        /// Both gradings: dust of the acres disturbed a day, off-road exhaust, the workers and, for
+        /// mass grading (soil given), the trucks hauling the soil over the phase's work days.
+        /// </summary>
+        internal static Dictionary<string, ConstructionEmission>[] CalcGrading(int year, int startYear, ConstructionPhaseSetting setting,
+            EquipmentEMS ems, NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
+            ref List<OutputConstructionTextItem> desc, List<OutputConstructionTextItem> mitDesc, int mitSetting,
+            List<ConstructionEquipment> equip, List<ConstructionMitigation> mit, ConstructionSiteAcreage acreage, ConstructionSiteSoil soil)
+        {
+            Dictionary<string, ConstructionEmission>[] dicts = ConstructionPhaseCalc.NewDicts(mitSetting);
+            bool first = ConstructionPhaseCalc.Start(year, startYear, setting, equip, mit, desc, mitDesc, mitSetting);
+            // The same every day, so the average a day that the annual output takes is the daily.
+            double dust = acreage.TotalDisturbed * acreage.DustFactor;
+            ConstructionPhaseCalc.AddDust(dicts, dust, dust, mit);
+            if (first)
+                ConstructionPhaseCalc.Describe(desc, "Fugitive Dust: " + ConstructionPhaseCalc.Format(acreage.TotalDisturbed) +
+                    " acres disturbed a day");
+            ConstructionPhaseCalc.AddOffRoad(year, startYear, setting, equip, mit, ems, namedEMS, dicts, ref desc);
+            if (soil != null)
+            {
+                double trips = soil.NumberDays > 0 && soil.TruckCapacity > 0 ? soil.CubicYards / soil.TruckCapacity / soil.NumberDays : 0;
+                ConstructionPhaseCalc.AddOnRoad(first, dicts, desc, trips * 2 * commercialLength, emissionDict);
+            }
+            ConstructionPhaseCalc.AddWorkerTrips(first, dicts, desc, commercialLength, equip, emissionDict);
+            return dicts;
         }
 
         #region IXmlSerializable Members
@@ -209,7 +236,8 @@ namespace Urbemis.BizEntities
             NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
             ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
         {
-            throw new NotImplementedException("Construction emissions: issue 6");
+            return ConstructionPhaseFineGrading.CalcGrading(year, startYear, setting, ems, namedEMS, commercialLength, emissionDict, ref desc, mitDesc, mitSetting,
+                _siteEquip, _mitigation, _siteAcreage, _siteSoil);
         }
 
         #region IXmlSerializable Members

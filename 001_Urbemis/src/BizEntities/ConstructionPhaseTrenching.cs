@@ -54,7 +54,11 @@ namespace Urbemis.BizEntities
             NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
             ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
         {
-            throw new NotImplementedException("Construction emissions: issue 6");
+            Dictionary<string, ConstructionEmission>[] dicts = ConstructionPhaseCalc.NewDicts(mitSetting);
+            bool first = ConstructionPhaseCalc.Start(year, startYear, setting, _trenchingEquip, _mitigation, desc, mitDesc, mitSetting);
+            ConstructionPhaseCalc.AddOffRoad(year, startYear, setting, _trenchingEquip, _mitigation, ems, namedEMS, dicts, ref desc);
+            ConstructionPhaseCalc.AddWorkerTrips(first, dicts, desc, commercialLength, _trenchingEquip, emissionDict);
+            return dicts;
         }
 
         #region IXmlSerializable Members

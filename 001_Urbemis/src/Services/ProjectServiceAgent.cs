@@ -161,6 +161,7 @@ namespace Urbemis.Services
                 project.DataFolder = commonDataLocation;
                 if (!project.Construction.InitPhases())
                     throw new InvalidDataException("The Default File is corrupt.");
+                DropPhasesWithoutSetting(project.Construction);
                 project.LoadFactorTables();
                 project.CalcLandUseTotals(false);
                 _defaultProject = ReadProjectFile(defaultFile);
@@ -173,6 +174,25 @@ namespace Urbemis.Services
                 _lastError = ErrorMessage(ex);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The default file's phases are only the models that AddPhase clones, and InitPhases drops
+        /// their settings: a new project keeps no phase without a setting, or a phase added later on
+        /// the same dates would find the model instead of itself.
+        /// </summary>
+        private static void DropPhasesWithoutSetting(Construction c)
+        {
+            List<string> keys = new List<string>();
+            foreach (ConstructionPhaseSetting s in c.ConstructionPhaseSetting)
+                keys.Add(s.PhaseTypeKey);
+            c.DemoPhases.RemoveAll(delegate(ConstructionPhaseDemo p) { return !keys.Contains(NavAction.ConstructionDemolition + ":" + p.PhaseKey); });
+            c.FineGradingPhases.RemoveAll(delegate(ConstructionPhaseFineGrading p) { return !keys.Contains(NavAction.ConstructionFineSiteGrading + ":" + p.PhaseKey); });
+            c.MassGradingPhases.RemoveAll(delegate(ConstructionPhaseMassGrading p) { return !keys.Contains(NavAction.ConstructionMassSiteGrading + ":" + p.PhaseKey); });
+            c.TrenchingPhases.RemoveAll(delegate(ConstructionPhaseTrenching p) { return !keys.Contains(NavAction.ConstructionTrenching + ":" + p.PhaseKey); });
+            c.ConstructionPhases.RemoveAll(delegate(ConstructionPhaseConstruction p) { return !keys.Contains(NavAction.ConstructionBldgConstruction + ":" + p.PhaseKey); });
+            c.CoatingPhases.RemoveAll(delegate(ConstructionPhaseCoating p) { return !keys.Contains(NavAction.ConstructionCoating + ":" + p.PhaseKey); });
+            c.AsphaltPhases.RemoveAll(delegate(ConstructionPhaseAsphalt p) { return !keys.Contains(NavAction.ConstructionAsphalt + ":" + p.PhaseKey); });
         }
         #endregion
 
