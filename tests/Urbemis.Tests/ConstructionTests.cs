@@ -269,6 +269,11 @@ namespace Urbemis.Tests
             Assert.True(agent.SaveProject(file, false), agent.LastError);
             ProjectServiceAgent again = new ProjectServiceAgent();
             Assert.True(again.OpenProject(file, TestData.DataFolder), again.LastError);
+            Assert.Equal(ProjectStatus.Opened, again.ProjectStatus);
+            Assert.Equal(file, again.LoadedProject.ProjectFileName);
+            string second = TestData.TempFile("second.urb");
+            Assert.True(again.SaveProject(second, false), again.LastError);
+            Assert.Equal(System.IO.File.ReadAllText(file), System.IO.File.ReadAllText(second));
             Construction a = agent.LoadedProject.Construction, b = again.LoadedProject.Construction;
             Assert.Equal(a.Settings, b.Settings);
             Assert.Equal(4, b.ConstructionPhaseSetting.Count);

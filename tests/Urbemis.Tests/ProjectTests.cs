@@ -30,39 +30,6 @@ namespace Urbemis.Tests
         }
 
         [Fact]
-        public void SavedProjectWithPhasesAndCalendarOpensIdentical()
-        {
-            ProjectServiceAgent agent = TestData.MixedProject();
-            Project p = agent.LoadedProject;
-            AddPhase(p, NavAction.ConstructionDemolition, new DateTime(2009, 1, 5), new DateTime(2009, 1, 30));
-            AddPhase(p, NavAction.ConstructionMassSiteGrading, new DateTime(2009, 12, 28), new DateTime(2010, 1, 8));
-            p.Construction.ConstructionCalendar.YearToSet = 2009;
-            p.Construction.ConstructionCalendar.DayToSet = 5;
-            p.Construction.ConstructionCalendar.SetOneString("ConstructionDemolition:0105200901302009");
-            string first = TestData.TempFile("first.urb");
-            Assert.True(agent.SaveProject(first, false), agent.LastError);
-
-            ProjectServiceAgent reopened = new ProjectServiceAgent();
-            Assert.True(reopened.OpenProject(first, TestData.DataFolder), reopened.LastError);
-            Assert.Equal(ProjectStatus.Opened, reopened.ProjectStatus);
-            Assert.Equal(first, reopened.LoadedProject.ProjectFileName);
-            Construction c = reopened.LoadedProject.Construction;
-            Assert.Equal(2, c.ConstructionPhaseSetting.Count);
-            Assert.Equal(1, c.GetIndividualSetting("ConstructionMassSiteGrading", "1228200901082010"));
-            Assert.Equal(0, c.GetIndividualSetting("ConstructionMitMassSiteGrading", "1228200901082010"));
-            Assert.Single(c.MassGradingPhases);
-            Assert.Equal(new List<int> { 2009 }, c.ConstructionCalendar.CalcYears());
-            c.ConstructionCalendar.YearToSet = 2009;
-            c.ConstructionCalendar.DayToSet = 5;
-            Assert.Equal(new List<string> { "ConstructionDemolition:0105200901302009" }, c.ConstructionCalendar.ListToGet);
-
-            string second = TestData.TempFile("second.urb");
-            Assert.True(reopened.SaveProject(second, true), reopened.LastError);
-            Assert.Null(reopened.LoadedProject);
-            Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
-        }
-
-        [Fact]
         public void OpenFailsWithTheSectionsMessage()
         {
             ProjectServiceAgent agent = new ProjectServiceAgent();

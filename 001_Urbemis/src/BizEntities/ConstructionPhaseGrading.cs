@@ -7,10 +7,10 @@ using System.Xml.Serialization;
 namespace Urbemis.BizEntities
 {
     /// <summary>
-    /// A fine site grading phase: equipment, site acreage and soil hauled.
+    /// A site grading phase: equipment, site acreage and soil; only mass grading hauls its soil.
     /// </summary>
     [Serializable()]
-    public class ConstructionPhaseFineGrading : IXmlSerializable
+    public abstract class ConstructionPhaseGrading : IXmlSerializable
     {
         private string _tns = "http://urbemis.com/schemas/urbemis9";
         private string _phaseKey = string.Empty;
@@ -67,13 +67,17 @@ namespace Urbemis.BizEntities
             ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
         {
             return CalcGrading(year, startYear, setting, ems, namedEMS, commercialLength, emissionDict, ref desc, mitDesc, mitSetting,
-                _siteEquip, _mitigation, _siteAcreage, null);
+                _siteEquip, _mitigation, _siteAcreage, HauledSoil);
         }
+        /// <summary>
+        /// The soil the phase's trucks haul, or null.
+        /// </summary>
+        protected abstract ConstructionSiteSoil HauledSoil { get; }
         /// <summary>
         /// Both gradings: dust of the acres disturbed a day, off-road exhaust, the workers and, for
         /// mass grading (soil given), the trucks hauling the soil over the phase's work days.
         /// </summary>
-        internal static Dictionary<string, ConstructionEmission>[] CalcGrading(int year, int startYear, ConstructionPhaseSetting setting,
+        private static Dictionary<string, ConstructionEmission>[] CalcGrading(int year, int startYear, ConstructionPhaseSetting setting,
             EquipmentEMS ems, NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
             ref List<OutputConstructionTextItem> desc, List<OutputConstructionTextItem> mitDesc, int mitSetting,
             List<ConstructionEquipment> equip, List<ConstructionMitigation> mit, ConstructionSiteAcreage acreage, ConstructionSiteSoil soil)
@@ -177,147 +181,27 @@ namespace Urbemis.BizEntities
     }
 
     /// <summary>
-    /// A mass site grading phase: equipment, site acreage and soil hauled.
+    /// A fine site grading phase: its trucks haul no soil.
     /// </summary>
     [Serializable()]
-    public class ConstructionPhaseMassGrading : IXmlSerializable
+    public class ConstructionPhaseFineGrading : ConstructionPhaseGrading
     {
-        private string _tns = "http://urbemis.com/schemas/urbemis9";
-        private string _phaseKey = string.Empty;
-        private List<ConstructionEquipment> _siteEquip = new List<ConstructionEquipment>();
-        private List<ConstructionMitigation> _mitigation = new List<ConstructionMitigation>();
-        private List<ConstructionMitigation> _defaultEquipmentMit = new List<ConstructionMitigation>();
-        private ConstructionSiteAcreage _siteAcreage = new ConstructionSiteAcreage();
-        private ConstructionSiteSoil _siteSoil = new ConstructionSiteSoil();
+        protected override ConstructionSiteSoil HauledSoil
+        {
+            get { return null; }
+        }
+    }
 
-        public string PhaseKey
+    /// <summary>
+    /// A mass site grading phase: its trucks haul SiteSoil.
+    /// </summary>
+    [Serializable()]
+    public class ConstructionPhaseMassGrading : ConstructionPhaseGrading
+    {
+        protected override ConstructionSiteSoil HauledSoil
         {
-            get { return _phaseKey; }
-            set { _phaseKey = value; }
+            get { return SiteSoil; }
         }
-        public List<ConstructionEquipment> SiteEquip
-        {
-            get { return _siteEquip; }
-            set { _siteEquip = value; }
-        }
-        public List<ConstructionMitigation> Mitigation
-        {
-            get { return _mitigation; }
-            set { _mitigation = value; }
-        }
-        public List<ConstructionMitigation> DefaultEquipmentMit
-        {
-            get { return _defaultEquipmentMit; }
-            set { _defaultEquipmentMit = value; }
-        }
-        public ConstructionSiteAcreage SiteAcreage
-        {
-            get { return _siteAcreage; }
-            set { _siteAcreage = value; }
-        }
-        public ConstructionSiteSoil SiteSoil
-        {
-            get { return _siteSoil; }
-            set { _siteSoil = value; }
-        }
-
-        public void HookEquipAndMit()
-        {
-            ConstructionMitigation.HookEquipAndMit(_siteEquip, _mitigation, _defaultEquipmentMit);
-        }
-        public void UnHookEquipAndMit()
-        {
-            ConstructionMitigation.UnHookEquipAndMit(_siteEquip, _mitigation);
-        }
-        /// <summary>
-        /// Returns the phase's pounds a day by item: [0] unmitigated, [1] mitigated.
-        /// </summary>
-        public Dictionary<string, ConstructionEmission>[] CalcEmission(int year, int startYear, ConstructionPhaseSetting setting, EquipmentEMS ems,
-            NamedEquipmentEMS namedEMS, float commercialLength, Dictionary<string, ConstructionEmission> emissionDict,
-            ref List<OutputConstructionTextItem> desc, ref List<OutputConstructionTextItem> mitDesc, int mitSetting)
-        {
-            return ConstructionPhaseFineGrading.CalcGrading(year, startYear, setting, ems, namedEMS, commercialLength, emissionDict, ref desc, mitDesc, mitSetting,
-                _siteEquip, _mitigation, _siteAcreage, _siteSoil);
-        }
-
-        #region IXmlSerializable Members
-        XmlSchema IXmlSerializable.GetSchema()
-        {
-            return null;
-        }
-
-        /// <summary>
-        /// The caller has the reader on this object's own element; its start and end tags are
-        /// consumed here, and the values must come in the order WriteXml writes them.
-        /// </summary>
-        void IXmlSerializable.ReadXml(XmlReader reader)
-        {
-            reader.ReadStartElement();
-            if (reader.IsStartElement("EquipmentCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Equipment", _tns))
-                {
-                    while (reader.IsStartElement("Equipment", _tns))
-                    {
-                        ConstructionEquipment item = new ConstructionEquipment();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _siteEquip.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
-            if (reader.IsStartElement("MitigationCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Mitigation", _tns))
-                {
-                    while (reader.IsStartElement("Mitigation", _tns))
-                    {
-                        ConstructionMitigation item = new ConstructionMitigation();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _mitigation.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
-            if (reader.IsStartElement("SiteAcreage", _tns))
-            {
-                ((IXmlSerializable)_siteAcreage).ReadXml(reader);
-            }
-            if (reader.IsStartElement("SiteSoil", _tns))
-            {
-                ((IXmlSerializable)_siteSoil).ReadXml(reader);
-            }
-            reader.ReadEndElement();
-        }
-
-        void IXmlSerializable.WriteXml(XmlWriter writer)
-        {
-            writer.WriteStartElement("EquipmentCollection");
-            foreach (ConstructionEquipment item in _siteEquip)
-            {
-                writer.WriteStartElement("Equipment");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
-            writer.WriteStartElement("MitigationCollection");
-            foreach (ConstructionMitigation item in _mitigation)
-            {
-                writer.WriteStartElement("Mitigation");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
-            writer.WriteStartElement("SiteAcreage");
-            ((IXmlSerializable)_siteAcreage).WriteXml(writer);
-            writer.WriteEndElement();
-            writer.WriteStartElement("SiteSoil");
-            ((IXmlSerializable)_siteSoil).WriteXml(writer);
-            writer.WriteEndElement();
-        }
-        #endregion
     }
 
     /// <summary>
