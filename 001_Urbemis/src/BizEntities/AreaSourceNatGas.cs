@@ -175,7 +175,8 @@ namespace Urbemis.BizEntities
     }
 
     /// <summary>
-    /// Shared by the area modules. Pollutant arrays are ordered ROG, NOX, CO, SO2, PM10, PM25, CO2.
+    /// Shared by the area modules (AddChange by the vehicle report too). Pollutant arrays are ordered
+    /// ROG, NOX, CO, SO2, PM10, PM25, CO2.
     /// </summary>
     internal static class AreaSourceRows
     {

@@ -222,6 +222,61 @@ namespace Urbemis.BizEntities
             }
         }
         /// <summary>
+        /// Reads a phase's EquipmentCollection and MitigationCollection, as WriteEquipAndMit writes
+        /// them.
+        /// </summary>
+        public static void ReadEquipAndMit(XmlReader reader, List<ConstructionEquipment> equip, List<ConstructionMitigation> mit)
+        {
+            string tns = "http://urbemis.com/schemas/urbemis9";
+            if (reader.IsStartElement("EquipmentCollection", tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Equipment", tns))
+                {
+                    while (reader.IsStartElement("Equipment", tns))
+                    {
+                        ConstructionEquipment item = new ConstructionEquipment();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        equip.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            if (reader.IsStartElement("MitigationCollection", tns))
+            {
+                reader.ReadStartElement();
+                if (reader.IsStartElement("Mitigation", tns))
+                {
+                    while (reader.IsStartElement("Mitigation", tns))
+                    {
+                        ConstructionMitigation item = new ConstructionMitigation();
+                        ((IXmlSerializable)item).ReadXml(reader);
+                        mit.Add(item);
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+        }
+        public static void WriteEquipAndMit(XmlWriter writer, List<ConstructionEquipment> equip, List<ConstructionMitigation> mit)
+        {
+            writer.WriteStartElement("EquipmentCollection");
+            foreach (ConstructionEquipment item in equip)
+            {
+                writer.WriteStartElement("Equipment");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.WriteStartElement("MitigationCollection");
+            foreach (ConstructionMitigation item in mit)
+            {
+                writer.WriteStartElement("Mitigation");
+                ((IXmlSerializable)item).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
+        /// <summary>
         /// Removes the "OF" entries that belong to the rows of equip.
         /// </summary>
         public static void UnHookEquipAndMit(List<ConstructionEquipment> equip, List<ConstructionMitigation> mit)

@@ -88,34 +88,7 @@ namespace Urbemis.BizEntities
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
             reader.ReadStartElement();
-            if (reader.IsStartElement("EquipmentCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Equipment", _tns))
-                {
-                    while (reader.IsStartElement("Equipment", _tns))
-                    {
-                        ConstructionEquipment item = new ConstructionEquipment();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _asphaltEquip.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
-            if (reader.IsStartElement("MitigationCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Mitigation", _tns))
-                {
-                    while (reader.IsStartElement("Mitigation", _tns))
-                    {
-                        ConstructionMitigation item = new ConstructionMitigation();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _mitigation.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
+            ConstructionMitigation.ReadEquipAndMit(reader, _asphaltEquip, _mitigation);
             if (reader.IsStartElement("AsphaltSetting", _tns))
             {
                 ((IXmlSerializable)_asphaltSetting).ReadXml(reader);
@@ -125,22 +98,7 @@ namespace Urbemis.BizEntities
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
         {
-            writer.WriteStartElement("EquipmentCollection");
-            foreach (ConstructionEquipment item in _asphaltEquip)
-            {
-                writer.WriteStartElement("Equipment");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
-            writer.WriteStartElement("MitigationCollection");
-            foreach (ConstructionMitigation item in _mitigation)
-            {
-                writer.WriteStartElement("Mitigation");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
+            ConstructionMitigation.WriteEquipAndMit(writer, _asphaltEquip, _mitigation);
             writer.WriteStartElement("AsphaltSetting");
             ((IXmlSerializable)_asphaltSetting).WriteXml(writer);
             writer.WriteEndElement();

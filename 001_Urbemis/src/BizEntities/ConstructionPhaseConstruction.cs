@@ -110,34 +110,7 @@ namespace Urbemis.BizEntities
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
             reader.ReadStartElement();
-            if (reader.IsStartElement("EquipmentCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Equipment", _tns))
-                {
-                    while (reader.IsStartElement("Equipment", _tns))
-                    {
-                        ConstructionEquipment item = new ConstructionEquipment();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _bldgEquip.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
-            if (reader.IsStartElement("MitigationCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Mitigation", _tns))
-                {
-                    while (reader.IsStartElement("Mitigation", _tns))
-                    {
-                        ConstructionMitigation item = new ConstructionMitigation();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _mitigation.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
+            ConstructionMitigation.ReadEquipAndMit(reader, _bldgEquip, _mitigation);
             _workerTripsPerUnit = reader.ReadElementContentAsFloat("WorkerTripsPerUnit", _tns);
             _workerTripsPer1000SqFt = reader.ReadElementContentAsFloat("WorkerTripsPer1000SqFt", _tns);
             _vendorTripsPerUnit = reader.ReadElementContentAsFloat("VendorTripsPerUnit", _tns);
@@ -147,22 +120,7 @@ namespace Urbemis.BizEntities
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
         {
-            writer.WriteStartElement("EquipmentCollection");
-            foreach (ConstructionEquipment item in _bldgEquip)
-            {
-                writer.WriteStartElement("Equipment");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
-            writer.WriteStartElement("MitigationCollection");
-            foreach (ConstructionMitigation item in _mitigation)
-            {
-                writer.WriteStartElement("Mitigation");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
+            ConstructionMitigation.WriteEquipAndMit(writer, _bldgEquip, _mitigation);
             writer.WriteStartElement("WorkerTripsPerUnit", _tns);
             writer.WriteValue(_workerTripsPerUnit);
             writer.WriteEndElement();

@@ -107,34 +107,7 @@ namespace Urbemis.BizEntities
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
             reader.ReadStartElement();
-            if (reader.IsStartElement("EquipmentCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Equipment", _tns))
-                {
-                    while (reader.IsStartElement("Equipment", _tns))
-                    {
-                        ConstructionEquipment item = new ConstructionEquipment();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _demoExhaust.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
-            if (reader.IsStartElement("MitigationCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Mitigation", _tns))
-                {
-                    while (reader.IsStartElement("Mitigation", _tns))
-                    {
-                        ConstructionMitigation item = new ConstructionMitigation();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _mitigation.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
+            ConstructionMitigation.ReadEquipAndMit(reader, _demoExhaust, _mitigation);
             _buildingVolumeTotal = reader.ReadElementContentAsFloat("BuildingVolumeTotal", _tns);
             _buildingVolumePerDay = reader.ReadElementContentAsFloat("BuildingVolumePerDay", _tns);
             _dustFactor = reader.ReadElementContentAsFloat("DustFactor", _tns);
@@ -144,22 +117,7 @@ namespace Urbemis.BizEntities
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
         {
-            writer.WriteStartElement("EquipmentCollection");
-            foreach (ConstructionEquipment item in _demoExhaust)
-            {
-                writer.WriteStartElement("Equipment");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
-            writer.WriteStartElement("MitigationCollection");
-            foreach (ConstructionMitigation item in _mitigation)
-            {
-                writer.WriteStartElement("Mitigation");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
+            ConstructionMitigation.WriteEquipAndMit(writer, _demoExhaust, _mitigation);
             writer.WriteStartElement("BuildingVolumeTotal", _tns);
             writer.WriteValue(_buildingVolumeTotal);
             writer.WriteEndElement();

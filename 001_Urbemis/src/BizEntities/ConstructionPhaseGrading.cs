@@ -113,34 +113,7 @@ namespace Urbemis.BizEntities
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
             reader.ReadStartElement();
-            if (reader.IsStartElement("EquipmentCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Equipment", _tns))
-                {
-                    while (reader.IsStartElement("Equipment", _tns))
-                    {
-                        ConstructionEquipment item = new ConstructionEquipment();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _siteEquip.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
-            if (reader.IsStartElement("MitigationCollection", _tns))
-            {
-                reader.ReadStartElement();
-                if (reader.IsStartElement("Mitigation", _tns))
-                {
-                    while (reader.IsStartElement("Mitigation", _tns))
-                    {
-                        ConstructionMitigation item = new ConstructionMitigation();
-                        ((IXmlSerializable)item).ReadXml(reader);
-                        _mitigation.Add(item);
-                    }
-                    reader.ReadEndElement();
-                }
-            }
+            ConstructionMitigation.ReadEquipAndMit(reader, _siteEquip, _mitigation);
             if (reader.IsStartElement("SiteAcreage", _tns))
             {
                 ((IXmlSerializable)_siteAcreage).ReadXml(reader);
@@ -154,22 +127,7 @@ namespace Urbemis.BizEntities
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
         {
-            writer.WriteStartElement("EquipmentCollection");
-            foreach (ConstructionEquipment item in _siteEquip)
-            {
-                writer.WriteStartElement("Equipment");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
-            writer.WriteStartElement("MitigationCollection");
-            foreach (ConstructionMitigation item in _mitigation)
-            {
-                writer.WriteStartElement("Mitigation");
-                ((IXmlSerializable)item).WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            writer.WriteEndElement();
+            ConstructionMitigation.WriteEquipAndMit(writer, _siteEquip, _mitigation);
             writer.WriteStartElement("SiteAcreage");
             ((IXmlSerializable)_siteAcreage).WriteXml(writer);
             writer.WriteEndElement();

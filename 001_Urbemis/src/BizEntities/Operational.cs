@@ -279,29 +279,29 @@ namespace Urbemis.BizEntities
 
         private void ChangesToDefaults(Operational defaults, List<OutputTextLineItem> lines)
         {
-            Changed(lines, "Analysis year", defaults.OperationalYear.TargetYear, _operationalYear.TargetYear, "");
-            Changed(lines, "Summer temperature", defaults.Temperatures.AmbientSummer, _temperatures.AmbientSummer, " degrees F");
-            Changed(lines, "Winter temperature", defaults.Temperatures.AmbientWinter, _temperatures.AmbientWinter, " degrees F");
-            Changed(lines, "Annual temperature", defaults.Temperatures.AmbientAnnual, _temperatures.AmbientAnnual, " degrees F");
-            Changed(lines, "Trip lengths", defaults.UrbanRural == "U" ? "urban" : "rural", _urbanRural == "U" ? "urban" : "rural", "");
+            AreaSourceRows.AddChange(lines, "Analysis year", defaults.OperationalYear.TargetYear, _operationalYear.TargetYear, "");
+            AreaSourceRows.AddChange(lines, "Summer temperature", defaults.Temperatures.AmbientSummer, _temperatures.AmbientSummer, " degrees F");
+            AreaSourceRows.AddChange(lines, "Winter temperature", defaults.Temperatures.AmbientWinter, _temperatures.AmbientWinter, " degrees F");
+            AreaSourceRows.AddChange(lines, "Annual temperature", defaults.Temperatures.AmbientAnnual, _temperatures.AmbientAnnual, " degrees F");
+            AreaSourceRows.AddChange(lines, "Trip lengths", defaults.UrbanRural == "U" ? "urban" : "rural", _urbanRural == "U" ? "urban" : "rural", "");
             foreach (OperationalTripChar trip in _tripChar)
             {
                 OperationalTripChar d = defaults.TripChar.Find(delegate(OperationalTripChar c) { return c.SortNum == trip.SortNum; });
                 if (d == null)
                     continue;
-                Changed(lines, trip.Description + " urban trip length", Num(d.LengthUrban), Num(trip.LengthUrban), " miles");
-                Changed(lines, trip.Description + " rural trip length", Num(d.LengthRural), Num(trip.LengthRural), " miles");
-                Changed(lines, trip.Description + " average speed", d.AvgSpeed.ToString(CultureInfo.InvariantCulture),
+                AreaSourceRows.AddChange(lines, trip.Description + " urban trip length", Num(d.LengthUrban), Num(trip.LengthUrban), " miles");
+                AreaSourceRows.AddChange(lines, trip.Description + " rural trip length", Num(d.LengthRural), Num(trip.LengthRural), " miles");
+                AreaSourceRows.AddChange(lines, trip.Description + " average speed", d.AvgSpeed.ToString(CultureInfo.InvariantCulture),
                     trip.AvgSpeed.ToString(CultureInfo.InvariantCulture), " mph");
-                Changed(lines, trip.Description + " share of trips", Num(d.PercentTrips), Num(trip.PercentTrips), " percent");
+                AreaSourceRows.AddChange(lines, trip.Description + " share of trips", Num(d.PercentTrips), Num(trip.PercentTrips), " percent");
             }
             for (int k = 0; k < _vehicles.Count && k < defaults.Vehicles.Count; k++)
             {
                 OperationalVehicle v = _vehicles[k], d = defaults.Vehicles[k];
-                Changed(lines, v.Description + " share of the fleet", Num(d.PercentType), Num(v.PercentType), " percent");
-                Changed(lines, v.Description + " non-catalyst share", Num(d.NonCatalyst), Num(v.NonCatalyst), " percent");
-                Changed(lines, v.Description + " catalyst share", Num(d.Catalyst), Num(v.Catalyst), " percent");
-                Changed(lines, v.Description + " diesel share", Num(d.Diesel), Num(v.Diesel), " percent");
+                AreaSourceRows.AddChange(lines, v.Description + " share of the fleet", Num(d.PercentType), Num(v.PercentType), " percent");
+                AreaSourceRows.AddChange(lines, v.Description + " non-catalyst share", Num(d.NonCatalyst), Num(v.NonCatalyst), " percent");
+                AreaSourceRows.AddChange(lines, v.Description + " catalyst share", Num(d.Catalyst), Num(v.Catalyst), " percent");
+                AreaSourceRows.AddChange(lines, v.Description + " diesel share", Num(d.Diesel), Num(v.Diesel), " percent");
             }
             MeasureChanges(lines, "Residential", _resMitigation, defaults.ResMitigation);
             MeasureChanges(lines, "Nonresidential", _nonResMitigation, defaults.NonResMitigation);
@@ -313,15 +313,9 @@ namespace Urbemis.BizEntities
             for (int k = 0; k < measures.Count && k < defaults.Count; k++)
             {
                 string name = group + " measure \"" + measures[k].Description + "\"";
-                Changed(lines, name, defaults[k].MeasureOn ? "on" : "off", measures[k].MeasureOn ? "on" : "off", "");
-                Changed(lines, name + " trip reduction", Num(defaults[k].PercentReduction), Num(measures[k].PercentReduction), " percent");
+                AreaSourceRows.AddChange(lines, name, defaults[k].MeasureOn ? "on" : "off", measures[k].MeasureOn ? "on" : "off", "");
+                AreaSourceRows.AddChange(lines, name + " trip reduction", Num(defaults[k].PercentReduction), Num(measures[k].PercentReduction), " percent");
             }
-        }
-
-        private static void Changed(List<OutputTextLineItem> lines, string what, string from, string to, string unit)
-        {
-            if (from != to)
-                AddLine(lines, what + " changed from " + from + unit + " to " + to + unit);
         }
 
         private static void AddLine(List<OutputTextLineItem> lines, string text)
