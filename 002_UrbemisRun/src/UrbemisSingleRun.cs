@@ -726,72 +726,11 @@ namespace UrbemisRun
   }
  
   /// <summary>
-  /// Converts a land-use amount to square feet by unit type. It returns -999 for an unknown unit
-  /// type, or for a unit type whose land-use key has no factor, so callers can tell those apart
-  /// from a real zero.
+  /// Converts a land-use amount to square feet by unit type; see LandUse.CalcSqFt.
   /// </summary>
   public static float CalcSqFt(string unitType, float unitAmt, int landUseKey)
   {
-   float retValue = 0;
-   switch (unitType)
-   {
-    case "FT":
-     retValue = unitAmt * 1000;
-     break;
-    case "ST":
-     if(landUseKey == 10)
-     {
-         retValue = unitAmt * 71;
-     }
-     else if (landUseKey == 11)
-     {
-         retValue = unitAmt * 85;
-     }
-     else if (landUseKey == 12 || landUseKey == 13 || landUseKey == 14)
-     {
-         retValue = unitAmt * 92;
-     }
-     else
-     {
-         retValue = -999;
-     }
-     break;
-    case "AC":
-     // Example: 2 acres gives (2 / 2) * 43560 = 43560.
-     retValue = (unitAmt / 2) * 43560;
-     break;
-    case "RM":
-     retValue = unitAmt * 500;
-     break;
-    // Any positive amount gives a flat 1000; zero or a negative amount gives 0.
-    case "PM":
-     if (unitAmt > 0.00)
-     {
-         retValue = 1000;
-     }
-     break;
-    case "EM":
-     if (landUseKey == 49)
-     {
-         retValue = unitAmt * 481;
-     }
-     else if (landUseKey == 51)
-     {
-         retValue = unitAmt * 450;
-     }
-     else
-     {
-         retValue = -999;
-     }
-     break;
-    case "BD":
-     retValue = unitAmt * 822;
-     break;
-    default:
-     retValue = -999;
-     break;
-   }
-   return retValue;
+   return Urbemis.BizEntities.LandUse.CalcSqFt(unitType, unitAmt, landUseKey);
   }
   #endregion
  }

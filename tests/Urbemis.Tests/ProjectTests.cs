@@ -92,11 +92,11 @@ namespace Urbemis.Tests
             Assert.Equal(25, p.MultiFamilyUnits);
             Assert.Equal(35, p.ResUnits);
             Assert.Equal(3, p.MultiFamilyAcreage);
-            Assert.Equal(12500, p.NonResSquareFootage);
+            Assert.Equal(33800, p.NonResSquareFootage);
             Assert.Equal(4, p.NonResAcreage);
             Assert.Equal(11, p.Construction.TotalAcreage);
             Assert.Equal(2.75, p.Construction.TotalAcreageDisturbed);
-            Assert.Equal(12500, p.Construction.LanduseAcreage[2].SquareFoot);
+            Assert.Equal(33800, p.Construction.LanduseAcreage[2].SquareFoot);
         }
 
         [Fact]

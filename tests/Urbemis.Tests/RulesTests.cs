@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Urbemis.BizEntities;
-using UrbemisRun;
 using Xunit;
 
 namespace Urbemis.Tests
@@ -74,7 +73,7 @@ namespace Urbemis.Tests
         [InlineData("XX", 1f, 30, -999f)]
         public void SquareFeetDependOnUnitType(string unit, float amount, int key, float squareFeet)
         {
-            Assert.Equal(squareFeet, UrbemisSingleRun.CalcSqFt(unit, amount, key));
+            Assert.Equal(squareFeet, LandUse.CalcSqFt(unit, amount, key));
         }
     }
 }

@@ -165,7 +165,7 @@ namespace Urbemis.BizEntities
 
         /// <summary>
         /// Sums the land uses: key 1 single-family, keys 2 to 8 multi-family, keys above 8
-        /// nonresidential (square feet from the "FT" units, 1,000 square feet each). With
+        /// nonresidential (square feet from LandUse.CalcSqFt; its -999 adds nothing). With
         /// resetConstruction the totals are handed on to the construction module.
         /// </summary>
         public void CalcLandUseTotals(bool resetConstruction)
@@ -190,8 +190,9 @@ namespace Urbemis.BizEntities
                 }
                 else
                 {
-                    if (lu.UnitTypeID == "FT")
-                        _nonResSquareFootage += lu.UnitAmt * 1000.0;
+                    float squareFeet = LandUse.CalcSqFt(lu.UnitTypeID, lu.UnitAmt, lu.LandUseKey);
+                    if (squareFeet > 0)
+                        _nonResSquareFootage += squareFeet;
                     _nonResAcreage += lu.Acreage;
                 }
             }
