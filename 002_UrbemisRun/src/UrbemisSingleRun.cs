@@ -110,9 +110,8 @@ namespace UrbemisRun
    string openProjErrMsg = String.Empty; 
    string retMsg = String.Empty;
    Urbemis.Services.ProjectServiceAgent proSvcAgent = new Urbemis.Services.ProjectServiceAgent();
-   // Only slots 0-10 are cleared here. Slots 11-15 keep their last values until the vehicle
-   // calculation writes them again.
-   for (int i = 0; i < 11; i++)
+   // Every slot is cleared here, so a failed stage leaves no earlier run's values.
+   for (int i = 0; i < 16; i++)
    {
     opVehTPY[i] = 0.00;
     opVehTPYMit[i] = 0.00;

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
 using Urbemis.BizEntities;
 using Urbemis.Constants;
 using Urbemis.Services;
@@ -185,14 +188,21 @@ namespace Urbemis.Tests
             Assert.Equal(9.25 * 2.62 / 20, Row(o.ConstructionDaily, "Asphalt", "Asphalt Offgas").InnerROG.Value, 5);
             Assert.Equal(1, Lines(o.ConstructionDesc, "On Road Truck Travel: 199.8 miles a day"));
             Row(o.ConstructionDaily, "Trenching", "Worker Trips");
-            // 44,500 square feet in gallons of 180, at 150 g/l for 23 days, 250 for 1 and 100 for
-            // 22 (the rules' pieces), over the phase's 44 days.
-            double voc = (23 * 150 + 250 + 22 * 100) / 46.0;
+            // 44,500 square feet in gallons of 180, at 150 g/l for 23 days and 100 for 22 (the
+            // rules' pieces), over the phase's 44 days.
+            double voc = (23 * 150 + 22 * 100) / 45.0;
             Assert.Equal(44500 / 180.0 * 3.785 * voc / 454 / 44, Row(o.ConstructionDaily, "Coating", "Architectural Coating").InnerROG.Value, 5);
             // Workers of 150 units at 0.36 and 20 x 1,000 sq ft at 0.32; the coating's own 20.
             Assert.Equal(1, Lines(o.ConstructionDesc, "Worker Trips: 60.4 a day"));
             Assert.Equal(1, Lines(o.ConstructionDesc, "Worker Trips: 20 a day"));
-            Assert.True(Row(o.ConstructionDaily, "Building", "Vendor Trips").InnerNOX > 0);
+            double? vendorNOX = Row(o.ConstructionDaily, "Building", "Vendor Trips").InnerNOX;
+            double? workerNOX = Row(o.ConstructionDaily, "Building", "Worker Trips").InnerNOX;
+            Assert.True(vendorNOX > 0);
+            // Commercial trips take the speed of trip type 0 (40 mph), workers that of type 5.
+            agent.LoadedProject.Operational.TripChar.Find(delegate(OperationalTripChar t) { return t.SortNum == 0; }).AvgSpeed = 35;
+            o = Calculate(agent);
+            Assert.NotEqual(vendorNOX, Row(o.ConstructionDaily, "Building", "Vendor Trips").InnerNOX);
+            Assert.Equal(workerNOX, Row(o.ConstructionDaily, "Building", "Worker Trips").InnerNOX);
         }
 
         [Fact]
@@ -282,6 +292,16 @@ namespace Urbemis.Tests
             Assert.Equal(18, b.DemoPhases[0].Mitigation.Count);
             Assert.True(b.DemoPhases[0].Mitigation[5].Measures[0].MeasureON);
             Assert.Equal(new List<int> { 2009, 2010 }, b.ConstructionCalendar.CalcYears());
+            // The calendar alone also round-trips, and its XML meets its schema.
+            XmlSerializer serializer = new XmlSerializer(typeof(ConstructionCalendar));
+            StringWriter xml = new StringWriter();
+            serializer.Serialize(xml, b.ConstructionCalendar);
+            XmlReaderSettings validating = new XmlReaderSettings();
+            validating.ValidationType = ValidationType.Schema;
+            validating.Schemas.Add(ConstructionCalendar.Schema);
+            ConstructionCalendar alone = (ConstructionCalendar)serializer.Deserialize(XmlReader.Create(new StringReader(xml.ToString()), validating));
+            Assert.Equal(b.ConstructionCalendar.CalcYears(), alone.CalcYears());
+            Assert.Equal(b.ConstructionCalendar.GetDictForAGivenYear(2009), alone.GetDictForAGivenYear(2009));
             Output reopened = Calculate(again);
             Assert.Equal(o.ConstructionDaily.Count, reopened.ConstructionDaily.Count);
             Assert.Equal(o.ConstructionAnnualMit[1].InnerNOX, reopened.ConstructionAnnualMit[1].InnerNOX);

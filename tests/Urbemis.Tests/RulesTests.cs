@@ -57,11 +57,20 @@ namespace Urbemis.Tests
             late.VocContent = 100;
             rules.Add(late);
             rules.Add(early);
-            // Each piece counts both its ends, and the one-day filler at the boundary takes 250.
-            Assert.Equal(new Dictionary<int, float> { { 21, 150f }, { 1, 250f }, { 22, 100f } },
+            // Each piece counts both its ends; rules that meet leave no gap for a 250 filler.
+            Assert.Equal(new Dictionary<int, float> { { 21, 150f }, { 22, 100f } },
                 EmissionCalc.CalcRuleDaysConst(rules, new DateTime(2009, 2, 2), new DateTime(2009, 3, 31), 5));
             Assert.Equal(new Dictionary<int, float> { { 59, 150f }, { 305, 100f } },
                 EmissionCalc.CalcRuleDays(rules, new DateTime(2009, 1, 1), new DateTime(2009, 12, 31)));
+            // A rule listed first but starting after the phase does not hide the earlier ones.
+            CoatingRule future = new CoatingRule();
+            future.StartDate = new DateTime(2011, 1, 1);
+            future.EndDate = new DateTime(2012, 1, 1);
+            future.VocContent = 50;
+            Assert.Equal(new Dictionary<int, float> { { 20, 150f } }, EmissionCalc.CalcRuleDaysConst(
+                new List<CoatingRule> { future, early }, new DateTime(2009, 1, 5), new DateTime(2009, 1, 30), 5));
+            Assert.Equal(new Dictionary<int, float> { { 58, 150f } }, EmissionCalc.CalcRuleDays(
+                new List<CoatingRule> { future, early }, new DateTime(2009, 1, 1), new DateTime(2009, 2, 28)));
         }
 
         [Theory]

@@ -1715,8 +1715,8 @@ namespace Urbemis.BizEntities
                     commercialLength = c.LengthRural;
                     workerLength = t.LengthRural;
                 }
-                commercialSpeed = t.AvgSpeed;
-                workerSpeed = c.AvgSpeed;
+                commercialSpeed = c.AvgSpeed;
+                workerSpeed = t.AvgSpeed;
             }
             else
             {

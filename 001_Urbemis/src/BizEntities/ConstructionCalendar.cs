@@ -9,7 +9,7 @@ namespace Urbemis.BizEntities
     /// <summary>
     /// Stores which project phases run on each year and day, serializable as XML
     /// </summary>
-    [XmlRoot(ElementName = "ConstructionCalendarRoot", Namespace = "http://urbemis.example/schemas/urbemis9", IsNullable = false)]
+    [XmlRoot(ElementName = "ConstructionCalendarRoot", Namespace = "http://urbemis.com/schemas/urbemis9", IsNullable = false)]
     [XmlSchemaProvider("GetConstructionCalendarSchema")]
     [Serializable()]
     public class ConstructionCalendar : BizBase, IXmlSerializable
@@ -178,9 +178,9 @@ namespace Urbemis.BizEntities
 
         void IXmlSerializable.ReadXml(System.Xml.XmlReader reader)
         {
-            // Only a ConstructionCalendarCollection element in the _tns namespace is read. If the
-            // reader is on any other element, nothing is consumed.
-            if (reader.IsStartElement("ConstructionCalendarCollection", _tns))
+            // The element the reader is on wraps the Year elements: ConstructionCalendarCollection
+            // in a project file, ConstructionCalendarRoot when serialized alone.
+            if (reader.IsStartElement())
             {
                 if (reader.IsEmptyElement)
                 {
@@ -243,9 +243,8 @@ namespace Urbemis.BizEntities
 
         void IXmlSerializable.WriteXml(System.Xml.XmlWriter writer)
         {
-            // The writer emits Year elements directly under the element the serializer opens, with
-            // no ConstructionCalendarCollection wrapper. ReadXml only loads data that has that
-            // wrapper.
+            // The writer emits Year elements directly under the element the caller or serializer
+            // opens, and ReadXml consumes that element.
             foreach (KeyValuePair<int, Dictionary<int, List<string>>> kvp0 in _calendaryByYear)
             {
                 writer.WriteStartElement("Year", _tns); // <year>
@@ -271,14 +270,13 @@ namespace Urbemis.BizEntities
         #endregion
 
         /// <summary>
-        /// This schema lists only the YearToSet and DayToSet ints in sequence. It does not describe
-        /// the Year, Day and PhaseKey structure that WriteXml produces.
+        /// The Year, Day and PhaseKey structure that WriteXml produces.
         /// </summary>
         public static XmlSchema Schema
         {
             get
             {
-                string tns = "http://urbemis.example/schemas/urbemis9";
+                string tns = "http://urbemis.com/schemas/urbemis9";
                 string xsd = "http://www.w3.org/2001/XMLSchema";
                 XmlSchema schema = new XmlSchema();
                 schema.TargetNamespace = tns;
@@ -297,14 +295,39 @@ namespace Urbemis.BizEntities
                 type0.Particle = seq0;
 
                 XmlSchemaElement elem1 = new XmlSchemaElement();
-                elem1.Name = "YearToSet";
-                elem1.SchemaTypeName = new XmlQualifiedName("int", xsd);
+                elem1.Name = "Year";
+                elem1.MinOccurs = 0;
+                elem1.MaxOccursString = "unbounded";
                 seq0.Items.Add(elem1);
+                XmlSchemaComplexType type1 = new XmlSchemaComplexType();
+                elem1.SchemaType = type1;
+                XmlSchemaSequence seq1 = new XmlSchemaSequence();
+                type1.Particle = seq1;
+                XmlSchemaAttribute attr1 = new XmlSchemaAttribute();
+                attr1.Name = "year";
+                attr1.SchemaTypeName = new XmlQualifiedName("int", xsd);
+                type1.Attributes.Add(attr1);
 
                 XmlSchemaElement elem2 = new XmlSchemaElement();
-                elem2.Name = "DayToSet";
-                elem2.SchemaTypeName = new XmlQualifiedName("int", xsd);
-                seq0.Items.Add(elem2);
+                elem2.Name = "Day";
+                elem2.MinOccurs = 0;
+                elem2.MaxOccursString = "unbounded";
+                seq1.Items.Add(elem2);
+                XmlSchemaComplexType type2 = new XmlSchemaComplexType();
+                elem2.SchemaType = type2;
+                XmlSchemaSequence seq2 = new XmlSchemaSequence();
+                type2.Particle = seq2;
+                XmlSchemaAttribute attr2 = new XmlSchemaAttribute();
+                attr2.Name = "day";
+                attr2.SchemaTypeName = new XmlQualifiedName("int", xsd);
+                type2.Attributes.Add(attr2);
+
+                XmlSchemaElement elem3 = new XmlSchemaElement();
+                elem3.Name = "PhaseKey";
+                elem3.SchemaTypeName = new XmlQualifiedName("string", xsd);
+                elem3.MinOccurs = 0;
+                elem3.MaxOccursString = "unbounded";
+                seq2.Items.Add(elem3);
 
                 return schema;
             }
@@ -321,7 +344,7 @@ namespace Urbemis.BizEntities
             xs.Add(schema);
             // The lookup must use the same name and namespace that Schema gives the type, or the
             // cast yields null.
-            return (XmlSchemaComplexType)schema.SchemaTypes[new XmlQualifiedName("ConstructionCalendarType", "http://urbemis.example/schemas/urbemis9")];
+            return (XmlSchemaComplexType)schema.SchemaTypes[new XmlQualifiedName("ConstructionCalendarType", "http://urbemis.com/schemas/urbemis9")];
         }
 
     }

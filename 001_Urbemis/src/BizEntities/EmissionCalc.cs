@@ -516,24 +516,21 @@ namespace Urbemis.BizEntities
                 return retValues;
             }
 
-            // rules[0] is checked before the sort, so this early exit looks at whichever rule
-            // comes first in the list, not the earliest one.
+            // This sorts the caller's list in place, so the caller sees its rules reordered.
+            rules.Sort(delegate(CoatingRule r1, CoatingRule r2) { return r1.StartDate.CompareTo(r2.StartDate); });
             if (rules[0].StartDate >= endDate)
             {
                 retValues.Add(t, maxVOC);
                 return retValues;
             }
 
-            // This sorts the caller's list in place, so the caller sees its rules reordered.
-            rules.Sort(delegate(CoatingRule r1, CoatingRule r2) { return r1.StartDate.CompareTo(r2.StartDate); });
             DateTime sta = rules[0].StartDate;
             foreach (CoatingRule r in rules)
             {
                 CoatingRule localR = r;
-                // This adds a 250 filler for any gap between the end of one rule and the start of
-                // the next. With the +1, a rule starting exactly where the last ended still gives
-                // t1 = 1 and a one-day filler.
-                t2 = DateCalc.CalculateBDay(sta, localR.StartDate, WorkDaysPerWeek, 0) + 1;
+                // This adds a 250 filler for any gap of work days between the end of one rule and
+                // the start of the next.
+                t2 = DateCalc.CalculateBDay(sta, localR.StartDate, WorkDaysPerWeek, 0);
                 t1 = Convert.ToInt32(t2);
                 if (t1 > 0)
                 {
@@ -630,8 +627,7 @@ namespace Urbemis.BizEntities
         }
         /// <summary>
         /// This is the calendar-day form of CalcRuleDaysConst. TimeSpan.Days leaves out the end
-        /// day, so the counts are one lower than the work-day form for the same span, and a
-        /// zero-length piece is not added as a filler.
+        /// day, so the counts are one lower than the work-day form for the same span.
         /// </summary>
         public static Dictionary<int, float> CalcRuleDays(List<CoatingRule> rules, DateTime startDate, DateTime endDate)
         {
@@ -649,13 +645,13 @@ namespace Urbemis.BizEntities
                 return retValues;
             }
 
+            rules.Sort(delegate(CoatingRule r1, CoatingRule r2) { return r1.StartDate.CompareTo(r2.StartDate); });
             if (rules[0].StartDate >= endDate)
             {
                 retValues.Add(t, maxVOC);
                 return retValues;
             }
 
-            rules.Sort(delegate(CoatingRule r1, CoatingRule r2) { return r1.StartDate.CompareTo(r2.StartDate); });
             DateTime sta = rules[0].StartDate;
             foreach (CoatingRule r in rules)
             {
