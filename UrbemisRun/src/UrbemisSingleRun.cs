@@ -173,12 +173,12 @@ namespace UrbemisRun
        // value adds nothing.
        if (row.ItemDesc.Contains("Hearth"))
        {
-        if (row.CO2.HasValue) CO2Hearth += (double) ChangeType<Nullable<double>>(row.CO2);
+        if (row.CO2.HasValue) CO2Hearth += row.CO2.Value;
        }
 
        if (row.ItemDesc.Contains("Landscape"))
        {
-        if (row.CO2.HasValue) CO2Landscape += (double) ChangeType<Nullable<double>>(row.CO2);
+        if (row.CO2.HasValue) CO2Landscape += row.CO2.Value;
        }
       }
 
@@ -193,12 +193,12 @@ namespace UrbemisRun
       {
        if (row.ItemDesc.Contains("Hearth"))
        {
-        if (row.CO2.HasValue) CO2HearthMit += (double) ChangeType<Nullable<double>>(row.CO2);
+        if (row.CO2.HasValue) CO2HearthMit += row.CO2.Value;
        }
 
        if (row.ItemDesc.Contains("Landscape"))
        {
-        if (row.CO2.HasValue) CO2LandscapeMit += (double) ChangeType<Nullable<double>>(row.CO2);
+        if (row.CO2.HasValue) CO2LandscapeMit += row.CO2.Value;
        }
       }
 
@@ -221,36 +221,35 @@ namespace UrbemisRun
 
        foreach (Urbemis.BizEntities.OutputOpVehDetailItem row in proSvcAgent.LoadedProject.Output.OpVehAnnual)
        {
-        if (row.ROG.HasValue) ROG += (double) ChangeType<Nullable<double>>(row.ROG);
-        if (row.NOX.HasValue) NOX += (double) ChangeType<Nullable<double>>(row.NOX);
-        if (row.CO.HasValue) CO += (double) ChangeType<Nullable<double>>(row.CO);
-        if (row.SO2.HasValue) SO2 += (double) ChangeType<Nullable<double>>(row.SO2);
-        if (row.PM10.HasValue) PM10Total += (double) ChangeType<Nullable<double>>(row.PM10);
-        if (row.PM25.HasValue) PM25Total += (double) ChangeType<Nullable<double>>(row.PM25);
-        if (row.CO2.HasValue) CO2 += (double) ChangeType<Nullable<double>>(row.CO2);
+        if (row.ROG.HasValue) ROG += row.ROG.Value;
+        if (row.NOX.HasValue) NOX += row.NOX.Value;
+        if (row.CO.HasValue) CO += row.CO.Value;
+        if (row.SO2.HasValue) SO2 += row.SO2.Value;
+        if (row.PM10.HasValue) PM10Total += row.PM10.Value;
+        if (row.PM25.HasValue) PM25Total += row.PM25.Value;
+        if (row.CO2.HasValue) CO2 += row.CO2.Value;
        }
 
-       // Slots follow the i* index constants. The dust and exhaust PM slots (4, 5, 7, 8) are
-       // always exported as zero, and only the totals are filled.
-       opVehTPY[0] = Urbemis.BizEntities.DataValidation.myRound(ROG, 2);
-       opVehTPY[1] = Urbemis.BizEntities.DataValidation.myRound(NOX, 2);
-       opVehTPY[2] = Urbemis.BizEntities.DataValidation.myRound(CO, 2);
-       opVehTPY[3] = Urbemis.BizEntities.DataValidation.myRound(SO2, 2);
-       opVehTPY[4] = zeroAmt;
-       opVehTPY[5] = zeroAmt;
-       opVehTPY[6] = Urbemis.BizEntities.DataValidation.myRound(PM10Total, 2);
-       opVehTPY[7] = zeroAmt;
-       opVehTPY[8] = zeroAmt;
-       opVehTPY[9] = Urbemis.BizEntities.DataValidation.myRound(PM25Total, 2);
-       opVehTPY[10] = Urbemis.BizEntities.DataValidation.myRound(CO2, 2);
-       // Slots 11-15 are fixed fractions of the unrounded sums, rounded after scaling. Example:
-       // ROG 10.0 gives benzene 0.20 and butadiene 0.04.
-       opVehTPY[11] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.020, 2);
-       opVehTPY[12] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.004, 2);
-       opVehTPY[13] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.007, 2);
-       opVehTPY[14] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.018, 2);
+       // The dust and exhaust PM slots are always exported as zero, and only the totals are filled.
+       opVehTPY[iROG] = Urbemis.BizEntities.DataValidation.myRound(ROG, 2);
+       opVehTPY[iNOX] = Urbemis.BizEntities.DataValidation.myRound(NOX, 2);
+       opVehTPY[iCO] = Urbemis.BizEntities.DataValidation.myRound(CO, 2);
+       opVehTPY[iSO2] = Urbemis.BizEntities.DataValidation.myRound(SO2, 2);
+       opVehTPY[iPM10Dust] = zeroAmt;
+       opVehTPY[iPM10Exhaust] = zeroAmt;
+       opVehTPY[iPM10Total] = Urbemis.BizEntities.DataValidation.myRound(PM10Total, 2);
+       opVehTPY[iPM25Dust] = zeroAmt;
+       opVehTPY[iPM25Exhaust] = zeroAmt;
+       opVehTPY[iPM25Total] = Urbemis.BizEntities.DataValidation.myRound(PM25Total, 2);
+       opVehTPY[iCO2] = Urbemis.BizEntities.DataValidation.myRound(CO2, 2);
+       // The four toxics are fixed fractions of the unrounded ROG sum, rounded after scaling.
+       // Example: ROG 10.0 gives benzene 0.20 and butadiene 0.04.
+       opVehTPY[iBenzene] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.020, 2);
+       opVehTPY[iButadiene] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.004, 2);
+       opVehTPY[iAcetaldehyde] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.007, 2);
+       opVehTPY[iFormaldehyde] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.018, 2);
        // Diesel PM10 is a fixed fraction of total PM10. Example: 2.0 * 0.390137 rounds to 0.78.
-       opVehTPY[15] = Urbemis.BizEntities.DataValidation.myRound(PM10Total * 0.390137, 2);
+       opVehTPY[iPM10Diesel] = Urbemis.BizEntities.DataValidation.myRound(PM10Total * 0.390137, 2);
 
        ROG = 0.00;
        NOX = 0.00;
@@ -262,31 +261,31 @@ namespace UrbemisRun
 
        foreach (Urbemis.BizEntities.OutputOpVehDetailItem row in proSvcAgent.LoadedProject.Output.OpVehAnnualMit)
        {
-        if (row.ROG.HasValue) ROG += (double)ChangeType<Nullable<double>>(row.ROG);
-        if (row.NOX.HasValue) NOX += (double)ChangeType<Nullable<double>>(row.NOX);
-        if (row.CO.HasValue) CO += (double)ChangeType<Nullable<double>>(row.CO);
-        if (row.SO2.HasValue) SO2 += (double)ChangeType<Nullable<double>>(row.SO2);
-        if (row.PM10.HasValue) PM10Total += (double)ChangeType<Nullable<double>>(row.PM10);
-        if (row.PM25.HasValue) PM25Total += (double)ChangeType<Nullable<double>>(row.PM25);
-        if (row.CO2.HasValue) CO2 += (double)ChangeType<Nullable<double>>(row.CO2);
+        if (row.ROG.HasValue) ROG += row.ROG.Value;
+        if (row.NOX.HasValue) NOX += row.NOX.Value;
+        if (row.CO.HasValue) CO += row.CO.Value;
+        if (row.SO2.HasValue) SO2 += row.SO2.Value;
+        if (row.PM10.HasValue) PM10Total += row.PM10.Value;
+        if (row.PM25.HasValue) PM25Total += row.PM25.Value;
+        if (row.CO2.HasValue) CO2 += row.CO2.Value;
        }
 
-       opVehTPYMit[0] = Urbemis.BizEntities.DataValidation.myRound(ROG, 2);
-       opVehTPYMit[1] = Urbemis.BizEntities.DataValidation.myRound(NOX, 2);
-       opVehTPYMit[2] = Urbemis.BizEntities.DataValidation.myRound(CO, 2);
-       opVehTPYMit[3] = Urbemis.BizEntities.DataValidation.myRound(SO2, 2);
-       opVehTPYMit[4] = zeroAmt;
-       opVehTPYMit[5] = zeroAmt;
-       opVehTPYMit[6] = Urbemis.BizEntities.DataValidation.myRound(PM10Total, 2);
-       opVehTPYMit[7] = zeroAmt;
-       opVehTPYMit[8] = zeroAmt;
-       opVehTPYMit[9] = Urbemis.BizEntities.DataValidation.myRound(PM25Total, 2);
-       opVehTPYMit[10] = Urbemis.BizEntities.DataValidation.myRound(CO2, 2);
-       opVehTPYMit[11] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.020, 2);
-       opVehTPYMit[12] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.004, 2);
-       opVehTPYMit[13] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.007, 2);
-       opVehTPYMit[14] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.018, 2);
-       opVehTPYMit[15] = Urbemis.BizEntities.DataValidation.myRound(PM10Total * 0.390137, 2);
+       opVehTPYMit[iROG] = Urbemis.BizEntities.DataValidation.myRound(ROG, 2);
+       opVehTPYMit[iNOX] = Urbemis.BizEntities.DataValidation.myRound(NOX, 2);
+       opVehTPYMit[iCO] = Urbemis.BizEntities.DataValidation.myRound(CO, 2);
+       opVehTPYMit[iSO2] = Urbemis.BizEntities.DataValidation.myRound(SO2, 2);
+       opVehTPYMit[iPM10Dust] = zeroAmt;
+       opVehTPYMit[iPM10Exhaust] = zeroAmt;
+       opVehTPYMit[iPM10Total] = Urbemis.BizEntities.DataValidation.myRound(PM10Total, 2);
+       opVehTPYMit[iPM25Dust] = zeroAmt;
+       opVehTPYMit[iPM25Exhaust] = zeroAmt;
+       opVehTPYMit[iPM25Total] = Urbemis.BizEntities.DataValidation.myRound(PM25Total, 2);
+       opVehTPYMit[iCO2] = Urbemis.BizEntities.DataValidation.myRound(CO2, 2);
+       opVehTPYMit[iBenzene] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.020, 2);
+       opVehTPYMit[iButadiene] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.004, 2);
+       opVehTPYMit[iAcetaldehyde] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.007, 2);
+       opVehTPYMit[iFormaldehyde] = Urbemis.BizEntities.DataValidation.myRound(ROG * 0.018, 2);
+       opVehTPYMit[iPM10Diesel] = Urbemis.BizEntities.DataValidation.myRound(PM10Total * 0.390137, 2);
 
        foreach (Urbemis.BizEntities.OutputTextLineItem row in proSvcAgent.LoadedProject.Output.OpVehMitRes)
        {
@@ -308,32 +307,32 @@ namespace UrbemisRun
         luItemDesc.Add(row.ItemDesc);
         // Missing values are stored as -1.0, so every list stays the same length as luItemDesc and
         // each index lines up across the lists.
-        if (row.Acreage.HasValue) luAcreage.Add((double) ChangeType<Nullable<double>>(row.Acreage)); else luAcreage.Add(-1.0);
-        if (row.TripRate.HasValue) luTripRateUnMit.Add((double) ChangeType<Nullable<double>>(row.TripRate)); else luTripRateUnMit.Add(-1.0);
+        if (row.Acreage.HasValue) luAcreage.Add(row.Acreage.Value); else luAcreage.Add(-1.0);
+        if (row.TripRate.HasValue) luTripRateUnMit.Add(row.TripRate.Value); else luTripRateUnMit.Add(-1.0);
         luTripRateUnits.Add(row.TripRateUnits);
-        if (row.UnitAmt.HasValue) luUnitAmt.Add((double) ChangeType<Nullable<double>>(row.UnitAmt)); else luUnitAmt.Add(-1.0);
-        if (row.TotalTrips.HasValue) luTotalTripsUnMit.Add((double) ChangeType<Nullable<double>>(row.TotalTrips)); else luTotalTripsUnMit.Add(-1.0);
-        if (row.TotalVMT.HasValue) luTotalVMTUnMit.Add((double) ChangeType<Nullable<double>>(row.TotalVMT)); else luTotalVMTUnMit.Add(-1.0);
+        if (row.UnitAmt.HasValue) luUnitAmt.Add(row.UnitAmt.Value); else luUnitAmt.Add(-1.0);
+        if (row.TotalTrips.HasValue) luTotalTripsUnMit.Add(row.TotalTrips.Value); else luTotalTripsUnMit.Add(-1.0);
+        if (row.TotalVMT.HasValue) luTotalVMTUnMit.Add(row.TotalVMT.Value); else luTotalVMTUnMit.Add(-1.0);
        }
 
        // Mitigated rows are matched to the unmitigated lists by position only, so both outputs
        // must list land uses in the same order.
        foreach (Urbemis.BizEntities.OutputOpVehLandUseItem row in proSvcAgent.LoadedProject.Output.OpVehLandUseMit)
        {
-        if (row.TripRate.HasValue) luTripRateMit.Add((double) ChangeType<Nullable<double>>(row.TripRate)); else luTripRateMit.Add(-1.0);
-        if (row.TotalTrips.HasValue) luTotalTripsMit.Add((double) ChangeType<Nullable<double>>(row.TotalTrips)); else luTotalTripsMit.Add(-1.0);
-        if (row.TotalVMT.HasValue) luTotalVMTMit.Add((double) ChangeType<Nullable<double>>(row.TotalVMT)); else luTotalVMTMit.Add(-1.0);
+        if (row.TripRate.HasValue) luTripRateMit.Add(row.TripRate.Value); else luTripRateMit.Add(-1.0);
+        if (row.TotalTrips.HasValue) luTotalTripsMit.Add(row.TotalTrips.Value); else luTotalTripsMit.Add(-1.0);
+        if (row.TotalVMT.HasValue) luTotalVMTMit.Add(row.TotalVMT.Value); else luTotalVMTMit.Add(-1.0);
        }
 
        foreach (Urbemis.BizEntities.OutputOpVehTravelItem row in proSvcAgent.LoadedProject.Output.OpVehTravel)
        {
         tvlItemDesc.Add(row.ItemDesc);
-        if (row.HomeWork.HasValue) tvlHomeWork.Add((double) ChangeType<Nullable<double>>(row.HomeWork)); else tvlHomeWork.Add(-1.0);
-        if (row.HomeShop.HasValue) tvlHomeShop.Add((double) ChangeType<Nullable<double>>(row.HomeShop)); else tvlHomeShop.Add(-1.0);
-        if (row.HomeOther.HasValue) tvlHomeOther.Add((double) ChangeType<Nullable<double>>(row.HomeOther)); else tvlHomeOther.Add(-1.0);
-        if (row.Commute.HasValue) tvlCommute.Add((double) ChangeType<Nullable<double>>(row.Commute)); else tvlCommute.Add(-1.0);
-        if (row.NonWork.HasValue) tvlNonWork.Add((double) ChangeType<Nullable<double>>(row.NonWork)); else tvlNonWork.Add(-1.0);
-        if (row.Customer.HasValue) tvlCustomer.Add((double) ChangeType<Nullable<double>>(row.Customer)); else tvlCustomer.Add(-1.0);
+        if (row.HomeWork.HasValue) tvlHomeWork.Add(row.HomeWork.Value); else tvlHomeWork.Add(-1.0);
+        if (row.HomeShop.HasValue) tvlHomeShop.Add(row.HomeShop.Value); else tvlHomeShop.Add(-1.0);
+        if (row.HomeOther.HasValue) tvlHomeOther.Add(row.HomeOther.Value); else tvlHomeOther.Add(-1.0);
+        if (row.Commute.HasValue) tvlCommute.Add(row.Commute.Value); else tvlCommute.Add(-1.0);
+        if (row.NonWork.HasValue) tvlNonWork.Add(row.NonWork.Value); else tvlNonWork.Add(-1.0);
+        if (row.Customer.HasValue) tvlCustomer.Add(row.Customer.Value); else tvlCustomer.Add(-1.0);
        }
 
 
@@ -341,13 +340,12 @@ namespace UrbemisRun
        {
         vehItemDesc.Add(row.ItemDesc);
 
-        // There is no HasValue check here, unlike the rows above. A null value makes ChangeType
-        // return null, and casting it to double throws, which sends control to the catch with
-        // partial results.
-        vehPercentType.Add((double) ChangeType<Nullable<double>>(row.PercentType));
-        vehCatalyst.Add((double) ChangeType<Nullable<double>>(row.Catalyst));
-        vehNonCatalyst.Add((double) ChangeType<Nullable<double>>(row.NonCatalyst));
-        vehDiesel.Add((double) ChangeType<Nullable<double>>(row.Diesel));
+        // There is no HasValue check here, unlike the rows above. A null value throws on Value,
+        // which sends control to the catch with partial results.
+        vehPercentType.Add(row.PercentType.Value);
+        vehCatalyst.Add(row.Catalyst.Value);
+        vehNonCatalyst.Add(row.NonCatalyst.Value);
+        vehDiesel.Add(row.Diesel.Value);
        }
       }
       else
@@ -360,11 +358,11 @@ namespace UrbemisRun
       retMsg = "The project file was opened but the Area Source calculations failed.  The error is: " + proSvcAgent.LastError;
      }
     }
-    catch (Exception innerEx)
+    catch (Exception ex)
     {
      // Any exception leaves whatever was collected before it in the fields, and the getters return
      // those partial results.
-     retMsg = "Unexpected error.  The error is: " + innerEx.Message;
+     retMsg = "Unexpected error.  The error is: " + ex.Message;
     }
    }
    return retMsg;
@@ -391,21 +389,16 @@ namespace UrbemisRun
   }
 
   /// <summary>
-  /// This returns a fresh copy, so callers cannot change the stored list. The array allocated first
-  /// is discarded.
+  /// This returns a fresh copy, so callers cannot change the stored list.
   /// </summary>
   public double[] GetLandUseSqFt()
   {
-   double[] retVal = new double[landUseSqFt.Count];
-   retVal = landUseSqFt.ToArray();
-   return retVal;
+   return landUseSqFt.ToArray();
   }
 
   public string[] GetLandUseDesc()
   {
-   string[] retVal = new string[landUseDesc.Count];
-   retVal = landUseDesc.ToArray();
-   return retVal;
+   return landUseDesc.ToArray();
   }
 
   /// <summary>
@@ -477,9 +470,7 @@ namespace UrbemisRun
 
   public string[] GetOpVehMitRes()
   {
-   string[] retVal = new string[opVehMitRes.Count];
-   retVal = opVehMitRes.ToArray();
-   return retVal; 
+   return opVehMitRes.ToArray();
   }
 
   public int GetOpVehMitNonResCount()
@@ -489,9 +480,7 @@ namespace UrbemisRun
 
   public string[] GetOpVehMitNonRes()
   {
-   string[] retVal = new string[opVehMitNonRes.Count];
-   retVal = opVehMitNonRes.ToArray();
-   return retVal;
+   return opVehMitNonRes.ToArray();
   }
 
   public int GetOpVehAnnualMiscCount()
@@ -501,9 +490,7 @@ namespace UrbemisRun
 
   public string[] GetOpVehAnnualMisc()
   {
-   string[] retVal = new string[opVehAnnualMisc.Count];
-   retVal = opVehAnnualMisc.ToArray();
-   return retVal;
+   return opVehAnnualMisc.ToArray();
   }
 
   /// <summary>
@@ -517,73 +504,53 @@ namespace UrbemisRun
 
   public string[] GetLUDesc()
   {
-   string[] retVal = new string[luItemDesc.Count];
-   retVal = luItemDesc.ToArray();
-   return retVal;
+   return luItemDesc.ToArray();
   }
 
   public double[] GetLUAcreage()
   {
-   double[] retVal = new double[luAcreage.Count];
-   retVal = luAcreage.ToArray();
-   return retVal;
+   return luAcreage.ToArray();
   }
 
   public double[] GetTripRateUnMit()
   {
-   double[] retVal = new double[luTripRateUnMit.Count];
-   retVal = luTripRateUnMit.ToArray();
-   return retVal;
+   return luTripRateUnMit.ToArray();
   }
 
   public double[] GetTripRateMit()
   {
-   double[] retVal = new double[luTripRateMit.Count];
-   retVal = luTripRateMit.ToArray();
-   return retVal;
+   return luTripRateMit.ToArray();
   }
 
 
   public string[] GetLUUnits()
   {
-   string[] retVal = new string[luTripRateUnits.Count];
-   retVal = luTripRateUnits.ToArray();
-   return retVal;
+   return luTripRateUnits.ToArray();
   }
 
   public double[] GetLUUnitsAmt()
   {
-   double[] retVal = new double[luUnitAmt.Count];
-   retVal = luUnitAmt.ToArray();
-   return retVal;
+   return luUnitAmt.ToArray();
   }
 
   public double[] GetTotalTripsUnMit()
   {
-   double[] retVal = new double[luTotalTripsUnMit.Count];
-   retVal = luTotalTripsUnMit.ToArray();
-   return retVal;
+   return luTotalTripsUnMit.ToArray();
   }
 
   public double[] GetTotalTripsMit()
   {
-   double[] retVal = new double[luTotalTripsMit.Count];
-   retVal = luTotalTripsMit.ToArray();
-   return retVal;
+   return luTotalTripsMit.ToArray();
   }
 
   public double[] GetTotalVMTUnMit()
   {
-   double[] retVal = new double[luTotalVMTUnMit.Count];
-   retVal = luTotalVMTUnMit.ToArray();
-   return retVal;
+   return luTotalVMTUnMit.ToArray();
   }
 
   public double[] GetTotalVMTMit()
   {
-   double[] retVal = new double[luTotalVMTMit.Count];
-   retVal = luTotalVMTMit.ToArray();
-   return retVal;
+   return luTotalVMTMit.ToArray();
   }
 
   public int GetTravelCount()
@@ -593,49 +560,35 @@ namespace UrbemisRun
 
   public string[] GetTvlDesc()
   {
-   string[] retVal = new string[tvlItemDesc.Count];
-   retVal = tvlItemDesc.ToArray();
-   return retVal;
+   return tvlItemDesc.ToArray();
   }
 
   public double[] GetHomeWork()
   {
-   double[] retVal = new double[tvlHomeWork.Count];
-   retVal = tvlHomeWork.ToArray();
-   return retVal;
+   return tvlHomeWork.ToArray();
   }
   public double[] GetHomeShop()
   {
-   double[] retVal = new double[tvlHomeShop.Count];
-   retVal = tvlHomeShop.ToArray();
-   return retVal;
+   return tvlHomeShop.ToArray();
   }
   public double[] GetHomeOther()
   {
-   double[] retVal = new double[tvlHomeOther.Count];
-   retVal = tvlHomeOther.ToArray();
-   return retVal;
+   return tvlHomeOther.ToArray();
   }
 
   public double[] GetCommute()
   {
-   double[] retVal = new double[tvlCommute.Count];
-   retVal = tvlCommute.ToArray();
-   return retVal;
+   return tvlCommute.ToArray();
   }
 
   public double[] GetNonWork()
   {
-   double[] retVal = new double[tvlNonWork.Count];
-   retVal = tvlNonWork.ToArray();
-   return retVal;
+   return tvlNonWork.ToArray();
   }
 
   public double[] GetCustomer()
   {
-   double[] retVal = new double[tvlCustomer.Count];
-   retVal = tvlCustomer.ToArray();
-   return retVal;
+   return tvlCustomer.ToArray();
   }
 
   public int GetVehicleCount()
@@ -645,37 +598,27 @@ namespace UrbemisRun
 
   public string[] GetVehicleDesc()
   {
-   string[] retVal = new string[vehItemDesc.Count];
-   retVal = vehItemDesc.ToArray();
-   return retVal;
+   return vehItemDesc.ToArray();
   }
 
   public double[] GetPercentType()
   {
-   double[] retVal = new double[vehPercentType.Count];
-   retVal = vehPercentType.ToArray();
-   return retVal;
+   return vehPercentType.ToArray();
   }
 
   public double[] GetCatalyst()
   {
-   double[] retVal = new double[vehCatalyst.Count];
-   retVal = vehCatalyst.ToArray();
-   return retVal;
+   return vehCatalyst.ToArray();
   }
 
   public double[] GetNonCatalyst()
   {
-   double[] retVal = new double[vehNonCatalyst.Count];
-   retVal = vehNonCatalyst.ToArray();
-   return retVal;
+   return vehNonCatalyst.ToArray();
   }
 
   public double[] GetDiesel()
   {
-   double[] retVal = new double[vehDiesel.Count];
-   retVal = vehDiesel.ToArray();
-   return retVal;
+   return vehDiesel.ToArray();
   }
 
   #region private
@@ -685,34 +628,33 @@ namespace UrbemisRun
   /// </summary>
   private void CalculateHearthUsages(Urbemis.BizEntities.Project openedProject)
   {
-   double woodStoveBurned = openedProject.AreaSource.WoodStoveStats.WoodStoveUsage;
-   double fireplaceBurned = openedProject.AreaSource.WoodFireplace.WoodStoveUsage;
-   int poundsInCord = 2000;
-   double btuPerWoodTherm = 1000000.0;
-   int btuPerGasTherm = 1020;
+   double woodStoveDaysPerYear = openedProject.AreaSource.WoodStoveStats.WoodStoveUsage;
+   double fireplaceDaysPerYear = openedProject.AreaSource.WoodFireplace.WoodStoveUsage;
+   int poundsPerTon = 2000;
+   double cubicFeetPerMMcf = 1000000.0;
+   int btuPerCubicFoot = 1020;
    // The hearth shares are stored as whole percentages, so 25 becomes 0.25 here.
-   float woodStovesInPercent = openedProject.AreaSource.Hearth.WoodStoves / 100.0f;
-   float woodFireplacesInPercent = openedProject.AreaSource.Hearth.WoodFireplaces / 100.0f;
-   float gasFireplacesInPercent = openedProject.AreaSource.Hearth.GasFireplaces / 100.0f;
+   float woodStoveShare = openedProject.AreaSource.Hearth.WoodStoves / 100.0f;
+   float woodFireplaceShare = openedProject.AreaSource.Hearth.WoodFireplaces / 100.0f;
+   float gasFireplaceShare = openedProject.AreaSource.Hearth.GasFireplaces / 100.0f;
    this.woodStoveUsage = 0.00;
-   if (woodStoveBurned > 0.0)
+   if (woodStoveDaysPerYear > 0.0)
    {
     // Wood burned is scaled by the project's pounds-per-cord over 2000, then by residential units
     // times the stove share. Example: WoodBurned 1.5, PoundsInCord 3000, 100 units, 25% stoves
     // gives 1.5 * 1.5 * 25 = 56.25.
     this.woodStoveUsage = 
-     (openedProject.AreaSource.WoodStoveStats.WoodBurned * (Convert.ToDouble(openedProject.AreaSource.WoodStoveStats.PoundsInCord)/poundsInCord) * 
-     (openedProject.ResUnits * woodStovesInPercent));
+     (openedProject.AreaSource.WoodStoveStats.WoodBurned * (Convert.ToDouble(openedProject.AreaSource.WoodStoveStats.PoundsInCord)/poundsPerTon) * 
+     (openedProject.ResUnits * woodStoveShare));
    }
 
    this.fireplaceUsage = 0.00;
-   // This reads the same member as fireplaceBurned above; the guard and the formula use the
-   // WoodFireplace settings, not the WoodStoveStats ones.
-   if (openedProject.AreaSource.WoodFireplace.WoodStoveUsage > 0.0)
+   // The guard and the formula use the WoodFireplace settings, not the WoodStoveStats ones.
+   if (fireplaceDaysPerYear > 0.0)
    {
     this.fireplaceUsage = 
-     (openedProject.AreaSource.WoodFireplace.WoodBurned * (Convert.ToDouble(openedProject.AreaSource.WoodFireplace.PoundsInCord)/poundsInCord) * 
-      (openedProject.ResUnits * woodFireplacesInPercent));
+     (openedProject.AreaSource.WoodFireplace.WoodBurned * (Convert.ToDouble(openedProject.AreaSource.WoodFireplace.PoundsInCord)/poundsPerTon) * 
+      (openedProject.ResUnits * woodFireplaceShare));
    }
 
    this.gasFireplaceUsage = 0.00;
@@ -720,8 +662,8 @@ namespace UrbemisRun
    // divided by 1,000,000 * 1020. This value is always recomputed, with no positive-usage guard
    // like the wood values have.
    this.gasFireplaceUsage = 
-     ((openedProject.AreaSource.NaturalGasFireplace.SFUsagePerDay * openedProject.AreaSource.NaturalGasFireplace.SFUsagePerYear * openedProject.AreaSource.NaturalGasFireplace.SFStoveSize * openedProject.SingleFamilyUnits * gasFireplacesInPercent) +
-     (openedProject.AreaSource.NaturalGasFireplace.MFUsagePerDay * openedProject.AreaSource.NaturalGasFireplace.MFUsagePerYear * openedProject.AreaSource.NaturalGasFireplace.MFStoveSize * openedProject.MultiFamilyUnits * gasFireplacesInPercent)) / (btuPerWoodTherm * btuPerGasTherm);
+     ((openedProject.AreaSource.NaturalGasFireplace.SFUsagePerDay * openedProject.AreaSource.NaturalGasFireplace.SFUsagePerYear * openedProject.AreaSource.NaturalGasFireplace.SFStoveSize * openedProject.SingleFamilyUnits * gasFireplaceShare) +
+     (openedProject.AreaSource.NaturalGasFireplace.MFUsagePerDay * openedProject.AreaSource.NaturalGasFireplace.MFUsagePerYear * openedProject.AreaSource.NaturalGasFireplace.MFStoveSize * openedProject.MultiFamilyUnits * gasFireplaceShare)) / (cubicFeetPerMMcf * btuPerCubicFoot);
   }
  
   /// <summary>
