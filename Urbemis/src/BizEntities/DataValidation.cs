@@ -5,17 +5,17 @@ namespace Urbemis.BizEntities
     public static class DataValidation
     {
         /// <summary>
-        /// Rounds through decimal to the given number of digits (banker's rounding by default). If
+        /// Rounds through decimal to the given number of decimal places (banker's rounding by default). If
         /// the conversion fails, as with NaN, infinity or out-of-range values, previousAmt is
         /// returned.
         /// </summary>
-        public static float CheckSingle(float amtToCheck, float previousAmt, int significantDigits)
+        public static float CheckSingle(float amtToCheck, float previousAmt, int decimals)
         {
             float ret;
 
             try
             {
-                ret = Convert.ToSingle(Math.Round(Convert.ToDecimal(amtToCheck), significantDigits));
+                ret = Convert.ToSingle(Math.Round(Convert.ToDecimal(amtToCheck), decimals));
             }
             catch
             {
@@ -24,13 +24,13 @@ namespace Urbemis.BizEntities
             return ret;
         }
 
-        public static double CheckDouble(double amtToCheck, double previousAmt, int significantDigits)
+        public static double CheckDouble(double amtToCheck, double previousAmt, int decimals)
         {
             double ret;
 
             try
             {
-                ret = Convert.ToDouble(Math.Round(Convert.ToDecimal(amtToCheck), significantDigits));
+                ret = Convert.ToDouble(Math.Round(Convert.ToDecimal(amtToCheck), decimals));
             }
             catch
             {
@@ -41,13 +41,13 @@ namespace Urbemis.BizEntities
         /// <summary>
         /// This is the same rounding, but on failure it returns the input unrounded.
         /// </summary>
-        public static double myRound(double amtToRound, int significantDigits)
+        public static double myRound(double amtToRound, int decimals)
         {
             double ret = amtToRound;
 
             try
             {
-                ret = Convert.ToDouble(Math.Round(Convert.ToDecimal(amtToRound), significantDigits));
+                ret = Convert.ToDouble(Math.Round(Convert.ToDecimal(amtToRound), decimals));
             }
             catch
             {
@@ -55,13 +55,13 @@ namespace Urbemis.BizEntities
             }
             return ret;
         }
-        public static float myRound(float amtToRound, int significantDigits)
+        public static float myRound(float amtToRound, int decimals)
         {
             float ret = amtToRound;
 
             try
             {
-                ret = Convert.ToSingle(Math.Round(Convert.ToDecimal(amtToRound), significantDigits));
+                ret = Convert.ToSingle(Math.Round(Convert.ToDecimal(amtToRound), decimals));
             }
             catch
             {

@@ -78,9 +78,9 @@ namespace Urbemis.BizEntities
                         // use the unmitigated hphr.
                         if (mitOn)
                         {
-                            double oxval = hphr;
-                            double pmval = hphr;
-                            double pmval2 = hphr;
+                            double hpOX = hphr;
+                            double hpPM10 = hphr;
+                            double hpPM25 = hphr;
                             List<ConstructionMitigation> cmList;
                             cmList = mit.FindAll(delegate(ConstructionMitigation p)
                             { return (p.GroupID == "OF" && p.OrderForDisplay == veh.OrderForDisplay); });
@@ -92,15 +92,15 @@ namespace Urbemis.BizEntities
                                     {
                                         // Measures compound rather than add. Two 20% NOX measures
                                         // give 0.8 x 0.8 = 0.64, which is 36% off, not 40%.
-                                        oxval = oxval * (1 - cmMit.NOX / 100.0);
-                                        pmval = pmval * (1 - cmMit.PM10 / 100.0);
-                                        pmval2 = pmval2 * (1 - cmMit.PM25 / 100.0);
+                                        hpOX = hpOX * (1 - cmMit.NOX / 100.0);
+                                        hpPM10 = hpPM10 * (1 - cmMit.PM10 / 100.0);
+                                        hpPM25 = hpPM25 * (1 - cmMit.PM25 / 100.0);
                                     }
                                 }
                             }
-                            nox = nox + oxval * Convert.ToDouble(pollut[1]);
-                            pm10Exhaust = pm10Exhaust + pmval * Convert.ToDouble(pollut[4]);
-                            pm25Exhaust = pm25Exhaust + pmval2 * Convert.ToDouble(pollut[5]);
+                            nox = nox + hpOX * Convert.ToDouble(pollut[1]);
+                            pm10Exhaust = pm10Exhaust + hpPM10 * Convert.ToDouble(pollut[4]);
+                            pm25Exhaust = pm25Exhaust + hpPM25 * Convert.ToDouble(pollut[5]);
                         }
                         else
                         {
@@ -212,8 +212,8 @@ namespace Urbemis.BizEntities
                     double valEMS = 1;
                     // The engine's age in years, floored at 0 so a future build year cannot lower
                     // the factors.
-                    double deteriorate = year - yrEngBuilt;
-                    if (deteriorate <= 0) deteriorate = 0;
+                    double engineAge = year - yrEngBuilt;
+                    if (engineAge <= 0) engineAge = 0;
 
                     // This hphr is not yet divided by 454; each pollutant below divides by 454
                     // itself.
@@ -227,17 +227,17 @@ namespace Urbemis.BizEntities
                         // 1.0, rate 0.0001, 500 h/yr, 4 years, scale 1.0 gives 1.0 x (1.0 + 0.0001
                         // x 2000) = 1.2.
                         valEMS = Convert.ToDouble(pollut[2]) * (Convert.ToDouble(pollut[0])
-                            + Convert.ToDouble(pollut[1]) * (veh.HoursAfterRebuild * deteriorate));
+                            + Convert.ToDouble(pollut[1]) * (veh.HoursAfterRebuild * engineAge));
                         rog = rog + hphr * valEMS / 454;
 
                         // CO uses columns 6 to 8, CO2 uses 18 to 20, NOX uses 3 to 5, PM10 uses 12
                         // to 14 and PM25 uses 15 to 17. Columns 9 to 11 are not read.
                         valEMS = Convert.ToDouble(pollut[8]) * (Convert.ToDouble(pollut[6])
-                            + Convert.ToDouble(pollut[7]) * (veh.HoursAfterRebuild * deteriorate));
+                            + Convert.ToDouble(pollut[7]) * (veh.HoursAfterRebuild * engineAge));
                         co = co + hphr * valEMS / 454;
 
                         valEMS = Convert.ToDouble(pollut[20]) * (Convert.ToDouble(pollut[18])
-                            + Convert.ToDouble(pollut[19]) * (veh.HoursAfterRebuild * deteriorate));
+                            + Convert.ToDouble(pollut[19]) * (veh.HoursAfterRebuild * engineAge));
                         co2 = co2 + hphr * valEMS / 454;
 
                         if (mitOn)
@@ -263,29 +263,29 @@ namespace Urbemis.BizEntities
                             }
 
                             valEMS = Convert.ToDouble(pollut[5]) * (Convert.ToDouble(pollut[3])
-                                + Convert.ToDouble(pollut[4]) * (veh.HoursAfterRebuild * deteriorate));
+                                + Convert.ToDouble(pollut[4]) * (veh.HoursAfterRebuild * engineAge));
                             nox = nox + hpOX * valEMS / 454;
 
                             valEMS = Convert.ToDouble(pollut[14]) * (Convert.ToDouble(pollut[12])
-                                + Convert.ToDouble(pollut[13]) * (veh.HoursAfterRebuild * deteriorate));
+                                + Convert.ToDouble(pollut[13]) * (veh.HoursAfterRebuild * engineAge));
                             pm10Exhaust = pm10Exhaust + hpPM10 * valEMS / 454;
 
                             valEMS = Convert.ToDouble(pollut[17]) * (Convert.ToDouble(pollut[15])
-                                + Convert.ToDouble(pollut[16]) * (veh.HoursAfterRebuild * deteriorate));
+                                + Convert.ToDouble(pollut[16]) * (veh.HoursAfterRebuild * engineAge));
                             pm25Exhaust = pm25Exhaust + hpPM25 * valEMS / 454;
                         }
                         else
                         {
                             valEMS = Convert.ToDouble(pollut[5]) * (Convert.ToDouble(pollut[3])
-                                + Convert.ToDouble(pollut[4]) * (veh.HoursAfterRebuild * deteriorate));
+                                + Convert.ToDouble(pollut[4]) * (veh.HoursAfterRebuild * engineAge));
                             nox = nox + hphr * valEMS / 454;
 
                             valEMS = Convert.ToDouble(pollut[14]) * (Convert.ToDouble(pollut[12])
-                                + Convert.ToDouble(pollut[13]) * (veh.HoursAfterRebuild * deteriorate));
+                                + Convert.ToDouble(pollut[13]) * (veh.HoursAfterRebuild * engineAge));
                             pm10Exhaust = pm10Exhaust + hphr * valEMS / 454;
 
                             valEMS = Convert.ToDouble(pollut[17]) * (Convert.ToDouble(pollut[15])
-                                + Convert.ToDouble(pollut[16]) * (veh.HoursAfterRebuild * deteriorate));
+                                + Convert.ToDouble(pollut[16]) * (veh.HoursAfterRebuild * engineAge));
                             pm25Exhaust = pm25Exhaust + hphr * valEMS / 454;
                         }
                     }
@@ -369,12 +369,11 @@ namespace Urbemis.BizEntities
             retEmis.CO2 += vmtPerday * emissionFromTable2.CO2;
             return retEmis;
         }
-        public static ConstructionEmission CalcBldgWorkerTrip(float workerTripLength, double vmt,
+        public static ConstructionEmission CalcBldgWorkerTrip(float workerTripLength, double trips,
             ConstructionEmission emissionFromTable1, ConstructionEmission emissionFromTable2)
         {
-            // vmt here is a trip count, not a distance: length x 2 x vmt gives the miles. The
-            // second part uses 2 x vmt as the trip count.
-            double vmtPerday = workerTripLength * 2.0 * vmt / 454.0;
+            // length x 2 x trips gives the miles. The second part uses 2 x trips as the trip count.
+            double vmtPerday = workerTripLength * 2.0 * trips / 454.0;
             ConstructionEmission retEmis = emissionFromTable1.ShallowCopy();
             retEmis.ROG *= vmtPerday;
             retEmis.NOX *= vmtPerday;
@@ -388,7 +387,7 @@ namespace Urbemis.BizEntities
             retEmis.PM25Exhaust *= vmtPerday;
             retEmis.CO2 *= vmtPerday;
 
-            vmtPerday = 2.0 * vmt / 454.0;
+            vmtPerday = 2.0 * trips / 454.0;
             retEmis.ROG += vmtPerday * emissionFromTable2.ROG;
             retEmis.NOX += vmtPerday * emissionFromTable2.NOX;
             retEmis.CO += vmtPerday * emissionFromTable2.CO;
@@ -402,15 +401,15 @@ namespace Urbemis.BizEntities
             retEmis.CO2 += vmtPerday * emissionFromTable2.CO2;
             return retEmis;
         }
-        public static ConstructionEmission CalcBldgVendorTrip(float commercialTripLength, double resVMT, double comVMT, double indVMT,
+        public static ConstructionEmission CalcBldgVendorTrip(float commercialTripLength, double resTrips, double comTrips, double indTrips,
             ConstructionEmission emissionResTable1, ConstructionEmission emissionComTable1, ConstructionEmission emissionIndTable1,
             ConstructionEmission emissionResTable2, ConstructionEmission emissionComTable2, ConstructionEmission emissionIndTable2)
         {
             // Residential, commercial and industrial trip counts all share one trip length, but
             // each has its own per-mile and per-trip tables.
-            double vmt1 = commercialTripLength * 2.0 * resVMT / 454.0;
-            double vmt2 = commercialTripLength * 2.0 * comVMT / 454.0;
-            double vmt3 = commercialTripLength * 2.0 * indVMT / 454.0;
+            double vmt1 = commercialTripLength * 2.0 * resTrips / 454.0;
+            double vmt2 = commercialTripLength * 2.0 * comTrips / 454.0;
+            double vmt3 = commercialTripLength * 2.0 * indTrips / 454.0;
             ConstructionEmission retEmis = emissionResTable1.ShallowCopy();
             retEmis.ROG *= vmt1;
             retEmis.NOX *= vmt1;
@@ -448,9 +447,9 @@ namespace Urbemis.BizEntities
             retEmis.PM25Exhaust += vmt3 * emissionIndTable1.PM25Exhaust;
             retEmis.CO2 += vmt3 * emissionIndTable1.CO2;
 
-            vmt1 = 2.0 * resVMT / 454.0;
-            vmt2 = 2.0 * comVMT / 454.0;
-            vmt3 = 2.0 * indVMT / 454.0;
+            vmt1 = 2.0 * resTrips / 454.0;
+            vmt2 = 2.0 * comTrips / 454.0;
+            vmt3 = 2.0 * indTrips / 454.0;
             retEmis.ROG += vmt1 * emissionResTable2.ROG;
             retEmis.NOX += vmt1 * emissionResTable2.NOX;
             retEmis.CO += vmt1 * emissionResTable2.CO;
@@ -496,23 +495,23 @@ namespace Urbemis.BizEntities
         /// the value; gaps with no rule get 250. Because the keys are day counts, two pieces of
         /// equal length throw ArgumentException on Add.
         /// </summary>
-        public static Dictionary<int, float> CalcRuleDaysConst(List<CoatingRule> rules, DateTime startDate, DateTime endDate, int WorkDaysPerWeek)
+        public static Dictionary<int, float> CalcRuleDaysConst(List<CoatingRule> rules, DateTime startDate, DateTime endDate, int workDaysPerWeek)
         {
             float maxVOC = 250f;
-            int t1;
-            int t;
-            double t2;
+            int pieceDays;
+            int phaseDays;
+            double workDays;
 
             Dictionary<int, float> retValues = new Dictionary<int, float>();
             List<CoatingRule> result = new List<CoatingRule>();
 
             // CalculateBDay is treated as exclusive of one end, so +1 makes the count include both
             // ends.
-            t2 = DateCalc.CalculateBDay(startDate, endDate, WorkDaysPerWeek, 0) + 1;
-            t = Convert.ToInt32(t2);
+            workDays = DateCalc.CalculateBDay(startDate, endDate, workDaysPerWeek, 0) + 1;
+            phaseDays = Convert.ToInt32(workDays);
             if (rules.Count == 0)
             {
-                retValues.Add(t, maxVOC);
+                retValues.Add(phaseDays, maxVOC);
                 return retValues;
             }
 
@@ -520,106 +519,104 @@ namespace Urbemis.BizEntities
             rules.Sort(delegate(CoatingRule r1, CoatingRule r2) { return r1.StartDate.CompareTo(r2.StartDate); });
             if (rules[0].StartDate >= endDate)
             {
-                retValues.Add(t, maxVOC);
+                retValues.Add(phaseDays, maxVOC);
                 return retValues;
             }
 
             DateTime sta = rules[0].StartDate;
             foreach (CoatingRule r in rules)
             {
-                CoatingRule localR = r;
                 // This adds a 250 filler for any gap of work days between the end of one rule and
                 // the start of the next.
-                t2 = DateCalc.CalculateBDay(sta, localR.StartDate, WorkDaysPerWeek, 0);
-                t1 = Convert.ToInt32(t2);
-                if (t1 > 0)
+                workDays = DateCalc.CalculateBDay(sta, r.StartDate, workDaysPerWeek, 0);
+                pieceDays = Convert.ToInt32(workDays);
+                if (pieceDays > 0)
                 {
                     CoatingRule newRule = new CoatingRule();
                     newRule.StartDate = sta;
-                    newRule.EndDate = localR.StartDate;
+                    newRule.EndDate = r.StartDate;
                     newRule.VocContent = maxVOC;
-                    newRule.GroupID = localR.GroupID;
+                    newRule.GroupID = r.GroupID;
                     result.Add(newRule);
                 }
-                result.Add(localR);
-                sta = localR.EndDate;
+                result.Add(r);
+                sta = r.EndDate;
             }
             result.Sort(delegate(CoatingRule r1, CoatingRule r2) { return r1.StartDate.CompareTo(r2.StartDate); });
 
             //fix the beginning of the phase (first day)
             if (result[0].StartDate > startDate)
             {
-                t2 = DateCalc.CalculateBDay(startDate, result[0].StartDate, WorkDaysPerWeek, 0) + 1;
-                t1 = Convert.ToInt32(t2);
+                workDays = DateCalc.CalculateBDay(startDate, result[0].StartDate, workDaysPerWeek, 0) + 1;
+                pieceDays = Convert.ToInt32(workDays);
 
-                if (t1 >= t)
+                if (pieceDays >= phaseDays)
                 {
-                    retValues.Add(t, maxVOC);
+                    retValues.Add(phaseDays, maxVOC);
                     return retValues;
                 }
                 else
                 {
-                    retValues.Add(t1, maxVOC);
+                    retValues.Add(pieceDays, maxVOC);
                 }
             }
             sta = result[0].StartDate;
             foreach (CoatingRule r in result)
             {
-                CoatingRule localR = r;
                 //check if the rule end date is great than phase end date
-                if (localR.EndDate >= endDate)
+                if (r.EndDate >= endDate)
                 {
                     if (startDate > sta)
                     {
-                        t2 = DateCalc.CalculateBDay(startDate, endDate, WorkDaysPerWeek, 0) + 1;
-                        t1 = Convert.ToInt32(t2);
+                        workDays = DateCalc.CalculateBDay(startDate, endDate, workDaysPerWeek, 0) + 1;
+                        pieceDays = Convert.ToInt32(workDays);
                     }
                     else
                     {
-                        t2 = DateCalc.CalculateBDay(sta, endDate, WorkDaysPerWeek, 0) + 1;
-                        t1 = Convert.ToInt32(t2);
+                        workDays = DateCalc.CalculateBDay(sta, endDate, workDaysPerWeek, 0) + 1;
+                        pieceDays = Convert.ToInt32(workDays);
                     }
 
-                    retValues.Add(t1, localR.VocContent);
+                    retValues.Add(pieceDays, r.VocContent);
                     return retValues;
                 }
                 // Pieces that end before the phase starts are skipped, but sta still moves
                 // forward.
-                if (startDate > localR.EndDate)
+                if (startDate > r.EndDate)
                 {
-                    sta = localR.EndDate;
+                    sta = r.EndDate;
                     continue;
                 }
                 else
                 {
                     if (startDate > sta)
                     {
-                        t2 = DateCalc.CalculateBDay(startDate, localR.EndDate, WorkDaysPerWeek, 0) + 1;
-                        t1 = Convert.ToInt32(t2);
+                        workDays = DateCalc.CalculateBDay(startDate, r.EndDate, workDaysPerWeek, 0) + 1;
+                        pieceDays = Convert.ToInt32(workDays);
                     }
                     else
                     {
-                        t2 = DateCalc.CalculateBDay(sta, localR.EndDate, WorkDaysPerWeek, 0) + 1;
-                        t1 = Convert.ToInt32(t2);
+                        workDays = DateCalc.CalculateBDay(sta, r.EndDate, workDaysPerWeek, 0) + 1;
+                        pieceDays = Convert.ToInt32(workDays);
                     }
-                    retValues.Add(t1, localR.VocContent);
-                    sta = localR.EndDate;
+                    retValues.Add(pieceDays, r.VocContent);
+                    sta = r.EndDate;
                 }
             }
             //if the previous state was exhausted and there was still days then add them
             if (result[result.Count - 1].EndDate < endDate)
             {
-                t2 = DateCalc.CalculateBDay(result[result.Count - 1].EndDate, endDate, WorkDaysPerWeek, 0) + 1;
-                t1 = Convert.ToInt32(t2);
+                workDays = DateCalc.CalculateBDay(result[result.Count - 1].EndDate, endDate, workDaysPerWeek, 0) + 1;
+                pieceDays = Convert.ToInt32(workDays);
 
-                if (t1 >= t)
+                if (pieceDays >= phaseDays)
                 {
-                    retValues.Add(t, maxVOC);
+                    retValues.Add(phaseDays, maxVOC);
                     return retValues;
                 }
                 else
                 {
-                    retValues.Add(t1, maxVOC);
+                    retValues.Add(pieceDays, maxVOC);
                 }
             }
 
@@ -632,43 +629,42 @@ namespace Urbemis.BizEntities
         public static Dictionary<int, float> CalcRuleDays(List<CoatingRule> rules, DateTime startDate, DateTime endDate)
         {
             float maxVOC = 250f;
-            int t1;
+            int pieceDays;
 
             Dictionary<int, float> retValues = new Dictionary<int, float>();
             List<CoatingRule> result = new List<CoatingRule>();
 
             TimeSpan dateDiff = endDate - startDate;
-            int t = dateDiff.Days;
+            int phaseDays = dateDiff.Days;
             if (rules.Count == 0)
             {
-                retValues.Add(t, maxVOC);
+                retValues.Add(phaseDays, maxVOC);
                 return retValues;
             }
 
             rules.Sort(delegate(CoatingRule r1, CoatingRule r2) { return r1.StartDate.CompareTo(r2.StartDate); });
             if (rules[0].StartDate >= endDate)
             {
-                retValues.Add(t, maxVOC);
+                retValues.Add(phaseDays, maxVOC);
                 return retValues;
             }
 
             DateTime sta = rules[0].StartDate;
             foreach (CoatingRule r in rules)
             {
-                CoatingRule localR = r;
-                dateDiff = (localR.StartDate - sta);
-                t1 = dateDiff.Days;
-                if (t1 > 0)
+                dateDiff = (r.StartDate - sta);
+                pieceDays = dateDiff.Days;
+                if (pieceDays > 0)
                 {
                     CoatingRule newRule = new CoatingRule();
                     newRule.StartDate = sta;
-                    newRule.EndDate = localR.StartDate;
+                    newRule.EndDate = r.StartDate;
                     newRule.VocContent = maxVOC;
-                    newRule.GroupID = localR.GroupID;
+                    newRule.GroupID = r.GroupID;
                     result.Add(newRule);
                 }
-                result.Add(localR);
-                sta = localR.EndDate;
+                result.Add(r);
+                sta = r.EndDate;
             }
             result.Sort(delegate(CoatingRule r1, CoatingRule r2) { return r1.StartDate.CompareTo(r2.StartDate); });
 
@@ -676,65 +672,64 @@ namespace Urbemis.BizEntities
             if (result[0].StartDate > startDate)
             {
                 dateDiff = (result[0].StartDate - startDate);
-                t1 = dateDiff.Days;
+                pieceDays = dateDiff.Days;
 
-                if (t1 >= t)
+                if (pieceDays >= phaseDays)
                 {
-                    retValues.Add(t, maxVOC);
+                    retValues.Add(phaseDays, maxVOC);
                     return retValues;
                 }
                 else
                 {
-                    retValues.Add(t1, maxVOC);
+                    retValues.Add(pieceDays, maxVOC);
                 }
             }
             sta = result[0].StartDate;
             foreach (CoatingRule r in result)
             {
-                CoatingRule localR = r;
                 //check if the rule end date is great than phase end date
-                if (localR.EndDate >= endDate)
+                if (r.EndDate >= endDate)
                 {
                     if (startDate > sta)
                         dateDiff = endDate - startDate;
                     else
                         dateDiff = endDate - sta;
 
-                    t1 = dateDiff.Days;
-                    retValues.Add(t1, localR.VocContent);
+                    pieceDays = dateDiff.Days;
+                    retValues.Add(pieceDays, r.VocContent);
                     return retValues;
                 }
-                if (startDate > localR.EndDate)
+                if (startDate > r.EndDate)
                 {
-                    sta = localR.EndDate;
+                    sta = r.EndDate;
                     continue;
                 }
                 else
                 {
                     if (startDate > sta)
-                        dateDiff = localR.EndDate - startDate;
+                        dateDiff = r.EndDate - startDate;
                     else
-                        dateDiff = localR.EndDate - sta;
+                        dateDiff = r.EndDate - sta;
 
-                    t1 = dateDiff.Days;
-                    retValues.Add(t1, localR.VocContent);
-                    sta = localR.EndDate;
+                    pieceDays = dateDiff.Days;
+                    retValues.Add(pieceDays, r.VocContent);
+                    sta = r.EndDate;
                 }
             }
             //if the previous state was exhausted and there was still days then add them
             if (result[result.Count - 1].EndDate < endDate)
             {
                 dateDiff = (endDate - result[result.Count - 1].EndDate);
-                t1 = dateDiff.Days;
+                pieceDays = dateDiff.Days;
 
-                if (t1 >= t)
+                if (pieceDays >= phaseDays)
                 {
-                    retValues.Add(t, maxVOC);
+                    retValues.Add(phaseDays, maxVOC);
                     return retValues;
                 }
                 else
                 {
-                    retValues.Add(t1, maxVOC);
+                    retValues.Add(pieceDays, maxVOC);
                 }
             }
 
