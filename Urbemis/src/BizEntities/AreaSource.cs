@@ -144,14 +144,14 @@ namespace Urbemis.BizEntities
 		#region Calculations
 		private OutputAreaSourceDetailItem[] BlankEmissions(string itemDesc)
 		{
-			OutputAreaSourceDetailItem tempOuputArea = new OutputAreaSourceDetailItem();
-			tempOuputArea.ItemDesc = itemDesc;
+			OutputAreaSourceDetailItem blankRow = new OutputAreaSourceDetailItem();
+			blankRow.ItemDesc = itemDesc;
 			// Six rows in the order CalcEmissions reads them: summer, summer mitigated, winter,
 			// winter mitigated, annual, annual mitigated. Five are shallow copies and the sixth is
 			// the original, so each output list gets its own object. A later change to one row
 			// does not show up in the others.
-			OutputAreaSourceDetailItem[] tempEmissions = {tempOuputArea.ShallowCopy(), tempOuputArea.ShallowCopy(), 
-				tempOuputArea.ShallowCopy(), tempOuputArea.ShallowCopy(), tempOuputArea.ShallowCopy(), tempOuputArea};
+			OutputAreaSourceDetailItem[] tempEmissions = {blankRow.ShallowCopy(), blankRow.ShallowCopy(), 
+				blankRow.ShallowCopy(), blankRow.ShallowCopy(), blankRow.ShallowCopy(), blankRow};
 
 			return tempEmissions;
 		}
@@ -475,9 +475,9 @@ namespace Urbemis.BizEntities
 					{
 						while (reader.IsStartElement("CoatingRule", _tns))
 						{
-							CoatingRule tempRules = new CoatingRule();
-							((IXmlSerializable)tempRules).ReadXml(reader);
-							_coatingRules.Add(tempRules);
+							CoatingRule rule = new CoatingRule();
+							((IXmlSerializable)rule).ReadXml(reader);
+							_coatingRules.Add(rule);
 						}
 						reader.ReadEndElement();	//	at </CoatingRuleCollection>
 					}
@@ -595,7 +595,6 @@ namespace Urbemis.BizEntities
 			get
 			{
 				string tns = "http://urbemis.com/schemas/urbemis9";
-				string xs = "http://www.w3.org/2001/XMLSchema";
 
 				XmlSchema schema = new XmlSchema();
 				schema.TargetNamespace = tns;

@@ -46,8 +46,8 @@ namespace Urbemis.BizEntities
                     return new List<string>();
                 else
                 {
-                    Dictionary<int, List<string>> innerTmp = new Dictionary<int, List<string>>();
-                    if (_calendaryByYear.TryGetValue(_yearToSet, out innerTmp))
+                    Dictionary<int, List<string>> innerTmp;
+                    if (_calendarByYear.TryGetValue(_yearToSet, out innerTmp))
                     {
                         List<string> tmpList;
                         // A hit returns the stored list itself, so adding to it changes the
@@ -69,7 +69,7 @@ namespace Urbemis.BizEntities
         /// <summary>
         /// store information of ProjectPhase calendar
         /// </summary>
-        private Dictionary<int, Dictionary<int, List<string>>> _calendaryByYear = new Dictionary<int, Dictionary<int, List<string>>>();
+        private Dictionary<int, Dictionary<int, List<string>>> _calendarByYear = new Dictionary<int, Dictionary<int, List<string>>>();
 
         private int _dayToSet = 0;
         private int _yearToSet = 0;
@@ -78,7 +78,7 @@ namespace Urbemis.BizEntities
         {
             // This assigns a fresh dictionary instead of clearing the old one, so a shallow copy
             // keeps its entries.
-            _calendaryByYear = new Dictionary<int, Dictionary<int, List<string>>>();
+            _calendarByYear = new Dictionary<int, Dictionary<int, List<string>>>();
         }
 
         /// <summary>
@@ -107,11 +107,11 @@ namespace Urbemis.BizEntities
             }
             else
             {
-                Dictionary<int, List<string>> innerTmp = new Dictionary<int, List<string>>();
+                Dictionary<int, List<string>> innerTmp;
                 List<string> tmpListLocal;
-                if (_calendaryByYear.ContainsKey(_yearToSet))
+                if (_calendarByYear.ContainsKey(_yearToSet))
                 {
-                    if (_calendaryByYear.TryGetValue(_yearToSet, out innerTmp))
+                    if (_calendarByYear.TryGetValue(_yearToSet, out innerTmp))
                     {
                         tmpListLocal = new List<string>();
                         if (innerTmp.ContainsKey(_dayToSet))
@@ -134,7 +134,7 @@ namespace Urbemis.BizEntities
                     tmpListLocal = new List<string>();
                     tmpListLocal.Add(stringToSet);
                     innerTmp.Add(_dayToSet, tmpListLocal);
-                    _calendaryByYear.Add(_yearToSet, innerTmp);
+                    _calendarByYear.Add(_yearToSet, innerTmp);
                 }
                 return true;
             }
@@ -148,7 +148,7 @@ namespace Urbemis.BizEntities
         {
             List<int> tmpOut = new List<int>();
             // Years come back in dictionary enumeration order, with no sorting applied.
-            foreach (KeyValuePair<int, Dictionary<int, List<string>>> kvp0 in _calendaryByYear)
+            foreach (KeyValuePair<int, Dictionary<int, List<string>>> kvp0 in _calendarByYear)
             {
                 tmpOut.Add(kvp0.Key);
             }
@@ -157,10 +157,10 @@ namespace Urbemis.BizEntities
 
         public Dictionary<int, List<string>> GetDictForAGivenYear(int year)
         {
-            Dictionary<int,List<string>> tmpDict = new Dictionary<int,List<string>>();
+            Dictionary<int,List<string>> tmpDict;
             // On a missing year TryGetValue sets the out value to null, so the caller gets null
             // rather than an empty dictionary.
-            _calendaryByYear.TryGetValue(year, out tmpDict);
+            _calendarByYear.TryGetValue(year, out tmpDict);
             return tmpDict;
         }
 
@@ -233,7 +233,7 @@ namespace Urbemis.BizEntities
                             reader.ReadEndElement();
                             // Loaded entries are added to any already in memory, so a year that is
                             // already present throws.
-                            _calendaryByYear.Add(Convert.ToInt32(yearStr), tmpDict);
+                            _calendarByYear.Add(Convert.ToInt32(yearStr), tmpDict);
                         }
                     }
                     reader.ReadEndElement();
@@ -245,7 +245,7 @@ namespace Urbemis.BizEntities
         {
             // The writer emits Year elements directly under the element the caller or serializer
             // opens, and ReadXml consumes that element.
-            foreach (KeyValuePair<int, Dictionary<int, List<string>>> kvp0 in _calendaryByYear)
+            foreach (KeyValuePair<int, Dictionary<int, List<string>>> kvp0 in _calendarByYear)
             {
                 writer.WriteStartElement("Year", _tns); // <year>
                 // Keys are written with the current culture's int formatting and read back with
