@@ -2,11 +2,9 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using System.Diagnostics;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
-using Urbemis.BizEntities;
 using Urbemis.Constants;
 
 namespace Urbemis.BizEntities
@@ -40,7 +38,7 @@ namespace Urbemis.BizEntities
         private Dictionary<string, ConstructionEmission> _emissionDict = new Dictionary<string, ConstructionEmission>();
         private double[,] _emission = new double[5, 11];
         private double[,] _emission2 = new double[5, 11];
-        private double _total = 0;
+        private double _totalAcreage = 0;
         private double _totalDisturbed = 0;
         private ConstructionEmission _sumOfPhase = new ConstructionEmission();
         private ConstructionEmission _sumOfTimeSlice = new ConstructionEmission();
@@ -194,7 +192,7 @@ namespace Urbemis.BizEntities
         }
         public double TotalAcreage
         {
-            get { return _total; }
+            get { return _totalAcreage; }
         }
         public double TotalAcreageDisturbed
         {
@@ -293,7 +291,6 @@ namespace Urbemis.BizEntities
         /// </summary>
         public bool InitPhases()
         {
-            bool result = true;
             List<ConstructionEquipment> defaultEquip;
             _namedEquipLists.TryGetValue("DefaultEquipment", out defaultEquip);
             if (defaultEquip == null)
@@ -394,7 +391,7 @@ namespace Urbemis.BizEntities
             {
                 _constPhaseSetting.Remove(setting);
             }
-            return result;
+            return true;
         }
         /// <summary>
         /// The current key is recorded as the hold key before copying, so ProcessTempPhases can
@@ -407,8 +404,7 @@ namespace Urbemis.BizEntities
             {
                 setting.CalculateKey();
                 setting.PhaseHoldTypeKey = setting.PhaseTypeKey;
-                ConstructionPhaseSetting newSetting = setting.ShallowCopy();
-                _constPhaseSettingTemp.Add(newSetting);
+                _constPhaseSettingTemp.Add(setting.ShallowCopy());
             }
         }
         /// <summary>
@@ -422,17 +418,15 @@ namespace Urbemis.BizEntities
         {
             bool result = true;
             _error = string.Empty;
-            List<ConstructionPhaseSetting> addList = new List<ConstructionPhaseSetting>();
+            List<ConstructionPhaseSetting> settingsToRemove = new List<ConstructionPhaseSetting>();
             List<ConstructionPhaseSetting> revertList = new List<ConstructionPhaseSetting>();
             // The snapshot is made before any change so the catch block can restore the list.
             foreach (ConstructionPhaseSetting setting in _constPhaseSetting)
             {
-                ConstructionPhaseSetting newSetting = setting.ShallowCopy();
-                revertList.Add(newSetting);
+                revertList.Add(setting.ShallowCopy());
             }
             try
             {
-                List<int> removeList = new List<int>();
                 // Go through each phase we have in the actual list to see if we need to remove or change some, and
                 // remove those that we need to later.
                 foreach (ConstructionPhaseSetting setting in _constPhaseSetting)
@@ -459,7 +453,6 @@ namespace Urbemis.BizEntities
                                 setting.StartDate = tempSetting.StartDate;
                                 setting.EndDate = tempSetting.EndDate;
                                 setting.CalculateKey();
-                                string oldKey = setting.PhaseTypeKey;
                                 ResetPhaseKey(setting.PhaseHoldTypeKey, setting.PhaseTypeKey, setting.PhaseType, setting.WorkDaysPerWeek);
                             }
                             else
@@ -485,10 +478,10 @@ namespace Urbemis.BizEntities
                         RemovePhase(setting.PhaseType, setting.PhaseKey);
                         // Live entries with no temp match are removed after the loop, because the
                         // list cannot change while it is being enumerated.
-                        addList.Add(setting);
+                        settingsToRemove.Add(setting);
                     }
                 }
-                foreach (ConstructionPhaseSetting setting in addList)
+                foreach (ConstructionPhaseSetting setting in settingsToRemove)
                 {
                     _constPhaseSetting.Remove(setting);
                 }
@@ -507,7 +500,7 @@ namespace Urbemis.BizEntities
                     // twice.
                     if (setting.GetNEFlag())
                     {
-                        List<ConstructionEquipment> nedList = new List<ConstructionEquipment>();
+                        List<ConstructionEquipment> nedList;
                         List<ConstructionMitigation> nedMitList = new List<ConstructionMitigation>();
                         // An empty name or "DefaultEquipList" means the default list. A missing
                         // default list is treated as a corrupt default file and rolls back the
@@ -671,8 +664,7 @@ namespace Urbemis.BizEntities
                 _constPhaseSetting.Clear();
                 foreach (ConstructionPhaseSetting setting in revertList)
                 {
-                    ConstructionPhaseSetting newSetting = setting.ShallowCopy();
-                    _constPhaseSetting.Add(newSetting);
+                    _constPhaseSetting.Add(setting.ShallowCopy());
                 }
                 result = false;
             }
@@ -680,17 +672,17 @@ namespace Urbemis.BizEntities
         }
         private void RemovePhase(string phaseType, string phaseKey)
         {
-            string holdTypeKey, keyToRemove;
+            string mitTypeKey;
             if(_settings.ContainsKey(phaseType + ":" + phaseKey))
                 _settings.Remove(phaseType + ":" + phaseKey);
             // Replace would change both occurrences in "ConstructionBldgConstruction", so building
             // construction gets its mitigation key spelled out directly.
             if (phaseType.Contains("BldgConstruction"))
-                holdTypeKey = "ConstructionMitBldgConstruction";
+                mitTypeKey = "ConstructionMitBldgConstruction";
             else
-                holdTypeKey = phaseType.Replace("Construction", "ConstructionMit");
-            if (_settings.ContainsKey(holdTypeKey + ":" + phaseKey))
-                _settings.Remove(holdTypeKey + ":" + phaseKey);
+                mitTypeKey = phaseType.Replace("Construction", "ConstructionMit");
+            if (_settings.ContainsKey(mitTypeKey + ":" + phaseKey))
+                _settings.Remove(mitTypeKey + ":" + phaseKey);
             if (phaseType == NavAction.ConstructionAsphalt.ToString())
             {
                 ConstructionPhaseAsphalt ap = _asphaltPhases.Find(delegate(ConstructionPhaseAsphalt p)
@@ -767,16 +759,16 @@ namespace Urbemis.BizEntities
         private void AddPhase(string phaseType, string phaseKey, Construction defaultConstruction, 
             int workDaysPerWeek, string namedEquipList)
         {
-            string holdTypeKey;
-            List<ConstructionEquipment> eList = new List<ConstructionEquipment>();
+            string mitTypeKey;
+            List<ConstructionEquipment> eList;
             if(!_settings.ContainsKey(phaseType + ":" + phaseKey))
                 _settings.Add(phaseType + ":" + phaseKey, 1);
             if (phaseType.Contains("BldgConstruction"))
-                holdTypeKey = "ConstructionMitBldgConstruction";
+                mitTypeKey = "ConstructionMitBldgConstruction";
             else
-                holdTypeKey = phaseType.Replace("Construction", "ConstructionMit");
-            if (!_settings.ContainsKey(holdTypeKey + ":" + phaseKey))
-                _settings.Add(holdTypeKey + ":" + phaseKey, 0);
+                mitTypeKey = phaseType.Replace("Construction", "ConstructionMit");
+            if (!_settings.ContainsKey(mitTypeKey + ":" + phaseKey))
+                _settings.Add(mitTypeKey + ":" + phaseKey, 0);
             if (namedEquipList == "DefaultEquipList" || namedEquipList == string.Empty)
             {
                 defaultConstruction._namedEquipLists.TryGetValue("DefaultEquipment", out eList);
@@ -923,11 +915,11 @@ namespace Urbemis.BizEntities
         private void ResetPhaseKey(string oldPhaseTypeKey, string newPhaseTypeKey, string phaseType, int workDaysPerWeek)
         {
             int setting = 1, mitSetting = 0;
-            string holdTypeKey;
+            string mitTypeKey;
             if (phaseType.Contains("BldgConstruction"))
-                holdTypeKey = "ConstructionMitBldgConstruction";
+                mitTypeKey = "ConstructionMitBldgConstruction";
             else
-                holdTypeKey = phaseType.Replace("Construction", "ConstructionMit");
+                mitTypeKey = phaseType.Replace("Construction", "ConstructionMit");
             string[] split = oldPhaseTypeKey.Split(":".ToCharArray());
             string oldPhaseKey = "";
             if (split.Length > 1)
@@ -941,15 +933,15 @@ namespace Urbemis.BizEntities
                 setting = _settings[oldPhaseTypeKey];
                 _settings.Remove(oldPhaseTypeKey);
             }
-            if (_settings.ContainsKey(holdTypeKey + ":" + oldPhaseKey))
+            if (_settings.ContainsKey(mitTypeKey + ":" + oldPhaseKey))
             {
-                mitSetting = _settings[holdTypeKey + ":" + oldPhaseKey];
-                _settings.Remove(holdTypeKey + ":" + oldPhaseKey);
+                mitSetting = _settings[mitTypeKey + ":" + oldPhaseKey];
+                _settings.Remove(mitTypeKey + ":" + oldPhaseKey);
             }
             if(!_settings.ContainsKey(newPhaseTypeKey))
                 _settings.Add(newPhaseTypeKey, setting);
-            if (!_settings.ContainsKey(holdTypeKey + ":" + newPhaseKey))
-                _settings.Add(holdTypeKey + ":" + newPhaseKey, mitSetting);
+            if (!_settings.ContainsKey(mitTypeKey + ":" + newPhaseKey))
+                _settings.Add(mitTypeKey + ":" + newPhaseKey, mitSetting);
             // Phase objects are re-keyed only when the old key had a part after the colon.
             if (split.Length > 1)
             {
@@ -1042,15 +1034,15 @@ namespace Urbemis.BizEntities
             _landuseAcreage[2].Acres = openedProject.NonResAcreage;
             // Disturbed acreage is a quarter of the total acreage, rounded to two places. For
             // example, 12 acres gives 3.00 disturbed.
-            _total = openedProject.SingleFamilyAcreage + openedProject.MultiFamilyAcreage + openedProject.NonResAcreage;
-            _totalDisturbed = DataValidation.myRound(_total * .25, 2);
+            _totalAcreage = openedProject.SingleFamilyAcreage + openedProject.MultiFamilyAcreage + openedProject.NonResAcreage;
+            _totalDisturbed = DataValidation.myRound(_totalAcreage * .25, 2);
             foreach (ConstructionPhaseMassGrading g in _massGradingPhases)
             {
                 // Only phases flagged to follow land use are overwritten. Others keep the acreage
                 // the user entered.
                 if (g.SiteAcreage.ResetWithLanduse)
                 {
-                    g.SiteAcreage.TotalAcreage = _total;
+                    g.SiteAcreage.TotalAcreage = _totalAcreage;
                     g.SiteAcreage.TotalDisturbed = _totalDisturbed;
                 }
             }
@@ -1058,7 +1050,7 @@ namespace Urbemis.BizEntities
             {
                 if (g.SiteAcreage.ResetWithLanduse)
                 {
-                    g.SiteAcreage.TotalAcreage = _total;
+                    g.SiteAcreage.TotalAcreage = _totalAcreage;
                     g.SiteAcreage.TotalDisturbed = _totalDisturbed;
                 }
             }
@@ -1658,7 +1650,6 @@ namespace Urbemis.BizEntities
         /// </summary>
         public bool CalcEmissions(Project openedProject)
         {
-            bool result = true;
             List<OutputConstructionItem> daily = openedProject.Output.ConstructionDaily;
             daily.Clear();
             List<OutputConstructionItem> mitDaily = openedProject.Output.ConstructionDailyMit;
@@ -1677,12 +1668,12 @@ namespace Urbemis.BizEntities
             mitDesc.Clear();
             float commercialLength = 0, workerLength = 0;
             int commercialSpeed = 0, workerSpeed = 0;
-            string temp = string.Empty;
+            string summerTemp;
             List<int> yearList = _constCalendar.CalcYears();
             if (yearList.Count == 0)
             {
                 _error = "Error calculating years";
-                return result = false;
+                return false;
             }
             if (!openedProject.HasNamedEMS)
             {
@@ -1695,33 +1686,33 @@ namespace Urbemis.BizEntities
                         if (setting.NamedEquipment != "DefaultEquipList")
                         {
                             _error = "Then EMS file for Named Equipment Lists is not in this database.  The construction values cannot be calculated.";
-                            return result = false;
+                            return false;
                         }
                     }
                 }
             }
-            OperationalTripChar t = openedProject.Operational.TripChar.Find(delegate(OperationalTripChar tc) { return tc.SortNum == 5; });
-            OperationalTripChar c = openedProject.Operational.TripChar.Find(delegate(OperationalTripChar tc) { return tc.SortNum == 0; });
-            temp = openedProject.Operational.Temperatures.AmbientSummer;
-            if (t != null && c != null && temp != null)
+            OperationalTripChar workerTrip = openedProject.Operational.TripChar.Find(delegate(OperationalTripChar tc) { return tc.SortNum == 5; });
+            OperationalTripChar commercialTrip = openedProject.Operational.TripChar.Find(delegate(OperationalTripChar tc) { return tc.SortNum == 0; });
+            summerTemp = openedProject.Operational.Temperatures.AmbientSummer;
+            if (workerTrip != null && commercialTrip != null && summerTemp != null)
             {
                 if (openedProject.Operational.UrbanRural == "U")
                 {
-                    commercialLength = c.LengthUrban;
-                    workerLength = t.LengthUrban;
+                    commercialLength = commercialTrip.LengthUrban;
+                    workerLength = workerTrip.LengthUrban;
                 }
                 else
                 {
-                    commercialLength = c.LengthRural;
-                    workerLength = t.LengthRural;
+                    commercialLength = commercialTrip.LengthRural;
+                    workerLength = workerTrip.LengthRural;
                 }
-                commercialSpeed = c.AvgSpeed;
-                workerSpeed = t.AvgSpeed;
+                commercialSpeed = commercialTrip.AvgSpeed;
+                workerSpeed = workerTrip.AvgSpeed;
             }
             else
             {
                 _error = "Operational values could not be read";
-                return result = false;
+                return false;
             }
             bool showMit = false;
             int numOfMits = 1;
@@ -1738,18 +1729,17 @@ namespace Urbemis.BizEntities
                     break;
                 }
             }
-            // yearLength holds the first calendar year, not a count. It is passed to every phase
-            // calculation as-is.
-            int yearLength = yearList[0];
+            // The first calendar year is passed to every phase calculation.
+            int startYear = yearList[0];
             foreach (int year in yearList)
             {
                 // Phase results are held per year, because each year's emission factors differ.
                 _middleDict = new Dictionary<string,Dictionary<string,ConstructionEmission>>();
                 _middleMitDict = new Dictionary<string,Dictionary<string,ConstructionEmission>>();
-                if (!SetUpEmfac(openedProject, year, commercialSpeed, workerSpeed, temp))
+                if (!SetUpEmfac(openedProject, year, commercialSpeed, workerSpeed, summerTemp))
                 {
                     _error = "Error reading emfac file";
-                    return result = false;
+                    return false;
                 }
 
                 foreach (ConstructionPhaseDemo demo in _demoPhases)
@@ -1766,14 +1756,14 @@ namespace Urbemis.BizEntities
                         // building construction, taking the substring keeps the inner
                         // "Construction" intact, so the result matches the special case those
                         // methods use.
-                        string holdTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
+                        string mitTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
                         Dictionary<string, ConstructionEmission>[] dicts = 
-                            demo.CalcEmission(year, yearLength, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength, 
-                            _emissionDict, ref desc, ref mitDesc, _settings[holdTypeKey]);
+                            demo.CalcEmission(year, startYear, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength, 
+                            _emissionDict, ref desc, ref mitDesc, _settings[mitTypeKey]);
                         _middleDict.Add(setting.PhaseTypeKey, dicts[0]);
                         if (showMit)
                         {
-                            if (_settings[holdTypeKey] == 1)
+                            if (_settings[mitTypeKey] == 1)
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[1]);
                             else
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[0]);
@@ -1787,14 +1777,14 @@ namespace Urbemis.BizEntities
                         { return p.PhaseTypeKey == NavAction.ConstructionFineSiteGrading.ToString() + ":" + grading.PhaseKey; });
                     if (setting != null && _settings[setting.PhaseTypeKey] == 1)
                     {
-                        string holdTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
+                        string mitTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
                         Dictionary<string, ConstructionEmission>[] dicts =
-                            grading.CalcEmission(year, yearLength, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength,
-                            _emissionDict, ref desc, ref mitDesc, _settings[holdTypeKey]);
+                            grading.CalcEmission(year, startYear, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength,
+                            _emissionDict, ref desc, ref mitDesc, _settings[mitTypeKey]);
                         _middleDict.Add(setting.PhaseTypeKey, dicts[0]);
                         if (showMit)
                         {
-                            if (_settings[holdTypeKey] == 1)
+                            if (_settings[mitTypeKey] == 1)
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[1]);
                             else
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[0]);
@@ -1807,14 +1797,14 @@ namespace Urbemis.BizEntities
                         { return p.PhaseTypeKey == NavAction.ConstructionMassSiteGrading.ToString() + ":" + grading.PhaseKey; });
                     if (setting != null && _settings[setting.PhaseTypeKey] == 1)
                     {
-                        string holdTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
+                        string mitTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
                         Dictionary<string, ConstructionEmission>[] dicts =
-                            grading.CalcEmission(year, yearLength, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength,
-                            _emissionDict, ref desc, ref mitDesc, _settings[holdTypeKey]);
+                            grading.CalcEmission(year, startYear, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength,
+                            _emissionDict, ref desc, ref mitDesc, _settings[mitTypeKey]);
                         _middleDict.Add(setting.PhaseTypeKey, dicts[0]);
                         if (showMit)
                         {
-                            if (_settings[holdTypeKey] == 1)
+                            if (_settings[mitTypeKey] == 1)
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[1]);
                             else
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[0]);
@@ -1827,14 +1817,14 @@ namespace Urbemis.BizEntities
                         { return p.PhaseTypeKey == NavAction.ConstructionTrenching.ToString() + ":" + trench.PhaseKey; });
                     if (setting != null && _settings[setting.PhaseTypeKey] == 1)
                     {
-                        string holdTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
+                        string mitTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
                         Dictionary<string, ConstructionEmission>[] dicts =
-                            trench.CalcEmission(year, yearLength, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength,
-                            _emissionDict, ref desc, ref mitDesc, _settings[holdTypeKey]);
+                            trench.CalcEmission(year, startYear, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength,
+                            _emissionDict, ref desc, ref mitDesc, _settings[mitTypeKey]);
                         _middleDict.Add(setting.PhaseTypeKey, dicts[0]);
                         if (showMit)
                         {
-                            if (_settings[holdTypeKey] == 1)
+                            if (_settings[mitTypeKey] == 1)
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[1]);
                             else
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[0]);
@@ -1847,14 +1837,14 @@ namespace Urbemis.BizEntities
                     { return p.PhaseTypeKey == NavAction.ConstructionAsphalt.ToString() + ":" + pave.PhaseKey; });
                     if (setting != null && _settings[setting.PhaseTypeKey] == 1)
                     {
-                        string holdTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
+                        string mitTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
                         Dictionary<string, ConstructionEmission>[] dicts =
-                            pave.CalcEmission(year, yearLength, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, workerLength, commercialLength,
-                            _emissionDict, ref desc, ref mitDesc, _settings[holdTypeKey]);
+                            pave.CalcEmission(year, startYear, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, workerLength, commercialLength,
+                            _emissionDict, ref desc, ref mitDesc, _settings[mitTypeKey]);
                         _middleDict.Add(setting.PhaseTypeKey, dicts[0]);
                         if (showMit)
                         {
-                            if (_settings[holdTypeKey] == 1)
+                            if (_settings[mitTypeKey] == 1)
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[1]);
                             else
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[0]);
@@ -1867,15 +1857,15 @@ namespace Urbemis.BizEntities
                     { return p.PhaseTypeKey == NavAction.ConstructionBldgConstruction.ToString() + ":" + build.PhaseKey; });
                     if (setting != null && _settings[setting.PhaseTypeKey] == 1)
                     {
-                        string holdTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
+                        string mitTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
 
                         Dictionary<string, ConstructionEmission>[] dicts =
-                            build.CalcEmission(year, yearLength, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength,
-                            workerLength, _emissionDict, openedProject, ref desc, ref mitDesc, _settings[holdTypeKey]);
+                            build.CalcEmission(year, startYear, setting, openedProject.EquipmentEMS, openedProject.NamedEquipmentEMS, commercialLength,
+                            workerLength, _emissionDict, openedProject, ref desc, ref mitDesc, _settings[mitTypeKey]);
                         _middleDict.Add(setting.PhaseTypeKey, dicts[0]);
                         if (showMit)
                         {
-                            if (_settings[holdTypeKey] == 1)
+                            if (_settings[mitTypeKey] == 1)
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[1]);
                             else
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[0]);
@@ -1888,14 +1878,14 @@ namespace Urbemis.BizEntities
                     { return p.PhaseTypeKey == NavAction.ConstructionCoating.ToString() + ":" + paint.PhaseKey; });
                     if (setting != null && _settings[setting.PhaseTypeKey] == 1)
                     {
-                        string holdTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
+                        string mitTypeKey = "ConstructionMit" + setting.PhaseTypeKey.Substring(12);
                         Dictionary<string, ConstructionEmission>[] dicts =
-                            paint.CalcEmission(year, yearLength, setting, openedProject, commercialLength,
-                            _emissionDict, ref desc, ref mitDesc, _settings[holdTypeKey]);
+                            paint.CalcEmission(year, startYear, setting, openedProject, commercialLength,
+                            _emissionDict, ref desc, ref mitDesc, _settings[mitTypeKey]);
                         _middleDict.Add(setting.PhaseTypeKey, dicts[0]);
                         if (showMit)
                         {
-                            if (_settings[holdTypeKey] == 1)
+                            if (_settings[mitTypeKey] == 1)
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[1]);
                             else
                                 _middleMitDict.Add(setting.PhaseTypeKey, dicts[0]);
@@ -1903,7 +1893,7 @@ namespace Urbemis.BizEntities
                     }
                 }
                 Dictionary<int, List<string>> yearCalDict = _constCalendar.GetDictForAGivenYear(year);
-                for (int iLoop = 0; iLoop < numOfMits; iLoop++)
+                for (int mitLoop = 0; mitLoop < numOfMits; mitLoop++)
                 {
                     if (yearCalDict != null)
                     {
@@ -1931,7 +1921,7 @@ namespace Urbemis.BizEntities
                             if (currentKey != previousKey)
                             {
                                 
-                                ProcessTimeSlice(iLoop, year, startDate, lastDate);
+                                ProcessTimeSlice(mitLoop, year, startDate, lastDate);
                                 previousKey = currentKey;
                                 _prevList = correctedList;
                                 // Day numbers in the calendar dictionary start at 1, so day 1 maps
@@ -1944,10 +1934,10 @@ namespace Urbemis.BizEntities
                         }
                         // Closes the last open slice of the year, because the loop only closes a
                         // slice when the key changes.
-                        ProcessTimeSlice(iLoop, year, startDate, lastDate);
+                        ProcessTimeSlice(mitLoop, year, startDate, lastDate);
                         // The blank row separates years in both summaries. It is skipped before
                         // the first year so the summaries do not start with a blank line.
-                        if (iLoop == 0) // unmitigated
+                        if (mitLoop == 0) // unmitigated
                         {
                             if (summaryDaily.Count > 0)
                             {
@@ -1955,13 +1945,13 @@ namespace Urbemis.BizEntities
                                 summaryDaily.Add(itemBlank);
                                 summaryAnnual.Add(itemBlank.ShallowCopy());
                             }
-                            PutYearListIntoDailyOut(ref daily, ref summaryDaily, iLoop, year);
-                            PutSumOfYearIntoAnnualOut(ref annual, ref summaryAnnual, iLoop, year);
+                            PutYearListIntoDailyOut(ref daily, ref summaryDaily, mitLoop, year);
+                            PutSumOfYearIntoAnnualOut(ref annual, ref summaryAnnual, mitLoop, year);
                         }
                         else
                         {
-                            PutYearListIntoDailyOut(ref mitDaily, ref summaryDaily, iLoop, year);
-                            PutSumOfYearIntoAnnualOut(ref mitAnnual, ref summaryAnnual, iLoop, year);
+                            PutYearListIntoDailyOut(ref mitDaily, ref summaryDaily, mitLoop, year);
+                            PutSumOfYearIntoAnnualOut(ref mitAnnual, ref summaryAnnual, mitLoop, year);
                             // Runs only after the mitigated pass, because it needs both the "U"
                             // and "M" annual summary rows for this year.
                             CalcPercentDiff(ref summaryAnnual, year);
@@ -1979,13 +1969,13 @@ namespace Urbemis.BizEntities
             // SetUpEmfac changed the project's loaded emission factors for each year. This call
             // restores the project afterwards.
             openedProject.ResetEmfac();
-            return result;
+            return true;
         }
         /// <summary>
         /// Sums every phase active in the slice into phase totals and then into the slice total.
-        /// iLoop picks the unmitigated (0) or mitigated dictionary.
+        /// mitLoop picks the unmitigated (0) or mitigated dictionary.
         /// </summary>
-        private void ProcessTimeSlice(int iLoop, int year, DateTime startDate, DateTime endDate)
+        private void ProcessTimeSlice(int mitLoop, int year, DateTime startDate, DateTime endDate)
         {
             _sumOfTimeSlice = new ConstructionEmission();
             _timeSliceList = new List<OutputConstructionItem>();
@@ -1993,9 +1983,9 @@ namespace Urbemis.BizEntities
             {
                 _sumOfPhase = new ConstructionEmission();
                 _phaseList = new List<OutputConstructionItem>();
-                Dictionary<string, ConstructionEmission> itemDict = new Dictionary<string,ConstructionEmission>();
-                bool found = false;
-                if (iLoop == 0) // unmitigated
+                Dictionary<string, ConstructionEmission> itemDict;
+                bool found;
+                if (mitLoop == 0) // unmitigated
                 {
                     found = _middleDict.TryGetValue(prev, out itemDict);
                 }
@@ -2068,9 +2058,9 @@ namespace Urbemis.BizEntities
                 double pm25Exhaust = itemE.PM25Exhaust;
                 outputItem.InnerPM25Exhaust = pm25Exhaust;
                 _sumOfPhase.PM25Exhaust += pm25Exhaust;
-                double CO2 = itemE.CO2;
-                outputItem.InnerCO2 = CO2;
-                _sumOfPhase.CO2 += CO2;
+                double co2 = itemE.CO2;
+                outputItem.InnerCO2 = co2;
+                _sumOfPhase.CO2 += co2;
                 outputItem.PhaseTypeKey = phaseTypeKey;
             }
             else
@@ -2083,7 +2073,7 @@ namespace Urbemis.BizEntities
             }
             return outputItem;
         }
-        private void PutPhaseSumIntoListMoveToTimeSlice(string phaseDesc, int year)
+        private void PutPhaseSumIntoListMoveToTimeSlice(string phaseTypeKey, int year)
         {
             _sumOfTimeSlice.ROG += _sumOfPhase.ROG;
             _sumOfTimeSlice.NOX += _sumOfPhase.NOX;
@@ -2096,29 +2086,29 @@ namespace Urbemis.BizEntities
             _sumOfTimeSlice.PM25Dust += _sumOfPhase.PM25Dust;
             _sumOfTimeSlice.PM25Exhaust += _sumOfPhase.PM25Exhaust;
             _sumOfTimeSlice.CO2 += _sumOfPhase.CO2;
-            string text = phaseDesc.Replace("Construction", "");
-            string[] txt2 = text.Split(":".ToCharArray());
-            if (txt2[0] == "FineSiteGrading")
-                text = "Fine Grading";
-            else if (txt2[0] == "MassSiteGrading")
-                text = "Mass Grading";
-            else if (txt2[0] == "Bldg")
-                text = "Building";
+            string phaseName = phaseTypeKey.Replace("Construction", "");
+            string[] keyParts = phaseName.Split(":".ToCharArray());
+            if (keyParts[0] == "FineSiteGrading")
+                phaseName = "Fine Grading";
+            else if (keyParts[0] == "MassSiteGrading")
+                phaseName = "Mass Grading";
+            else if (keyParts[0] == "Bldg")
+                phaseName = "Building";
             else
-                text = txt2[0];
+                phaseName = keyParts[0];
             // The phase key after the colon is read as two eight-digit dates with no separators,
             // month, day and year. For example "0105200903312009" becomes "01/05/2009-03/31/2009".
             // A key shorter than 16 characters throws here.
-            string startDate = txt2[1].Substring(0, 2) + "/" + txt2[1].Substring(2, 2) + "/" + txt2[1].Substring(4, 4);
-            string lastDate = txt2[1].Substring(8, 2) + "/" + txt2[1].Substring(10, 2) + "/" + txt2[1].Substring(12, 4);
-            string timeSliceText = text + " " + startDate + "-" + lastDate;
+            string startDate = keyParts[1].Substring(0, 2) + "/" + keyParts[1].Substring(2, 2) + "/" + keyParts[1].Substring(4, 4);
+            string lastDate = keyParts[1].Substring(8, 2) + "/" + keyParts[1].Substring(10, 2) + "/" + keyParts[1].Substring(12, 4);
+            string timeSliceText = phaseName + " " + startDate + "-" + lastDate;
             Dictionary<string, ConstructionEmissionItem> itemOfDesc = new Dictionary<string,ConstructionEmissionItem>();
             // The phase's entries are taken out and added back at the end, so that amounts from
             // earlier slices in the same year keep accumulating under one key.
-            if (_yearDict.ContainsKey(phaseDesc))
+            if (_yearDict.ContainsKey(phaseTypeKey))
             {
-                _yearDict.TryGetValue(phaseDesc, out itemOfDesc);
-                _yearDict.Remove(phaseDesc);
+                _yearDict.TryGetValue(phaseTypeKey, out itemOfDesc);
+                _yearDict.Remove(phaseTypeKey);
             }
             foreach (OutputConstructionItem item in _phaseList)
             {
@@ -2149,39 +2139,39 @@ namespace Urbemis.BizEntities
                 // active days and dividing by 2000. For example 40 lbs/day over 50 active days is
                 // 40 * 50 / 2000 = 1 ton. The += matters because a phase can appear in several
                 // time slices in the same year, and each slice adds its share to the same item.
-                emission.InnerCO += (double)item.InnerCO.Value * _numberDaysInTimeSlice / 2000;
-                emission.InnerCO2 += (double)item.InnerCO2.Value * _numberDaysInTimeSlice / 2000;
-                emission.InnerNOX += (double)item.InnerNOX.Value * _numberDaysInTimeSlice / 2000;
+                emission.InnerCO += item.InnerCO.Value * _numberDaysInTimeSlice / 2000;
+                emission.InnerCO2 += item.InnerCO2.Value * _numberDaysInTimeSlice / 2000;
+                emission.InnerNOX += item.InnerNOX.Value * _numberDaysInTimeSlice / 2000;
                 // Fugitive dust rows take their annual PM figures from the phase's average-daily
                 // dust entry held in _demoAvgDust, not from the row's own daily value. If no
                 // average was recorded for this phase, the dust PM fields are left unchanged for
                 // this slice.
                 if (item.InnerDesc.Contains("Fugitive Dust"))
                 {
-                    OutputConstructionItem avgDust = new OutputConstructionItem();
+                    OutputConstructionItem avgDust;
                     if (_demoAvgDust.TryGetValue(item.PhaseTypeKey, out avgDust))
                     {
                         if (avgDust.InnerPM10Dust.HasValue)
-                            emission.InnerPM10Dust += (double)avgDust.InnerPM10Dust.Value * _numberDaysInTimeSlice / 2000;
+                            emission.InnerPM10Dust += avgDust.InnerPM10Dust.Value * _numberDaysInTimeSlice / 2000;
                         if (avgDust.InnerPM10Total.HasValue)
-                            emission.InnerPM10Total += (double)avgDust.InnerPM10Total.Value * _numberDaysInTimeSlice / 2000;
+                            emission.InnerPM10Total += avgDust.InnerPM10Total.Value * _numberDaysInTimeSlice / 2000;
                         if (avgDust.InnerPM25Dust.HasValue)
-                            emission.InnerPM25Dust += (double)avgDust.InnerPM25Dust.Value * _numberDaysInTimeSlice / 2000;
+                            emission.InnerPM25Dust += avgDust.InnerPM25Dust.Value * _numberDaysInTimeSlice / 2000;
                         if (avgDust.InnerPM25Total.HasValue)
-                            emission.InnerPM25Total += (double)avgDust.InnerPM25Total.Value * _numberDaysInTimeSlice / 2000;
+                            emission.InnerPM25Total += avgDust.InnerPM25Total.Value * _numberDaysInTimeSlice / 2000;
                     }
                 }
                 else
                 {
-                    emission.InnerPM10Dust += (double)item.InnerPM10Dust.Value * _numberDaysInTimeSlice / 2000;
-                    emission.InnerPM10Total += (double)item.InnerPM10Total.Value * _numberDaysInTimeSlice / 2000;
-                    emission.InnerPM25Dust += (double)item.InnerPM25Dust.Value * _numberDaysInTimeSlice / 2000;
-                    emission.InnerPM25Total += (double)item.InnerPM25Total.Value * _numberDaysInTimeSlice / 2000;
+                    emission.InnerPM10Dust += item.InnerPM10Dust.Value * _numberDaysInTimeSlice / 2000;
+                    emission.InnerPM10Total += item.InnerPM10Total.Value * _numberDaysInTimeSlice / 2000;
+                    emission.InnerPM25Dust += item.InnerPM25Dust.Value * _numberDaysInTimeSlice / 2000;
+                    emission.InnerPM25Total += item.InnerPM25Total.Value * _numberDaysInTimeSlice / 2000;
                 }
-                emission.InnerPM25Exhaust += (double)item.InnerPM25Exhaust.Value * _numberDaysInTimeSlice / 2000;
-                emission.InnerPM10Exhaust += (double)item.InnerPM10Exhaust.Value * _numberDaysInTimeSlice / 2000;
-                emission.InnerROG += (double)item.InnerROG.Value * _numberDaysInTimeSlice / 2000;
-                emission.InnerSO2 += (double)item.InnerSO2.Value * _numberDaysInTimeSlice / 2000;
+                emission.InnerPM25Exhaust += item.InnerPM25Exhaust.Value * _numberDaysInTimeSlice / 2000;
+                emission.InnerPM10Exhaust += item.InnerPM10Exhaust.Value * _numberDaysInTimeSlice / 2000;
+                emission.InnerROG += item.InnerROG.Value * _numberDaysInTimeSlice / 2000;
+                emission.InnerSO2 += item.InnerSO2.Value * _numberDaysInTimeSlice / 2000;
                 emission.MiddleCO += _sumOfPhase.CO * _numberDaysInTimeSlice / 2000;
                 emission.MiddleCO2 += _sumOfPhase.CO2 * _numberDaysInTimeSlice / 2000;
                 emission.MiddleNOX += _sumOfPhase.NOX * _numberDaysInTimeSlice / 2000;
@@ -2195,7 +2185,7 @@ namespace Urbemis.BizEntities
                 emission.MiddleSO2 += _sumOfPhase.SO2 * _numberDaysInTimeSlice / 2000;
                 itemOfDesc.Add(item.InnerDesc, emission);
             }
-            _yearDict.Add(phaseDesc, itemOfDesc);
+            _yearDict.Add(phaseTypeKey, itemOfDesc);
         }
         /// <summary>
         /// Adds the slice to the year totals and raises the year's per-pollutant maximum. The daily
@@ -2269,11 +2259,11 @@ namespace Urbemis.BizEntities
             if (mitLoop == 0) // unmitigated
             {
                 outSummaryLine.MiddleDesc = "U";
-                outSummaryLine.OuterDesc = (year).ToString() + " TOTALS (lbs/day unmitigated)";
+                outSummaryLine.OuterDesc = year.ToString() + " TOTALS (lbs/day unmitigated)";
             }
             else
             {
-                outSummaryLine.OuterDesc = (year).ToString() + " TOTALS (lbs/day mitigated)";
+                outSummaryLine.OuterDesc = year.ToString() + " TOTALS (lbs/day mitigated)";
                 outSummaryLine.MiddleDesc = "M";
             }
             foreach (OutputConstructionItem item in _yearList)
@@ -2464,11 +2454,11 @@ namespace Urbemis.BizEntities
             if (mitLoop == 0) // unmitigated
             {
                 annualSummaryLine.MiddleDesc = "U";
-                annualSummaryLine.OuterDesc = (year).ToString() + " TOTALS (tons/year unmitigated)";
+                annualSummaryLine.OuterDesc = year.ToString() + " TOTALS (tons/year unmitigated)";
             }
             else
             {
-                annualSummaryLine.OuterDesc = (year).ToString() + " TOTALS (tons/year mitigated)";
+                annualSummaryLine.OuterDesc = year.ToString() + " TOTALS (tons/year mitigated)";
                 annualSummaryLine.MiddleDesc = "M";
             }
             outSummary.Add(annualSummaryLine);
@@ -2587,10 +2577,10 @@ namespace Urbemis.BizEntities
         public bool SetUpEmfac(Project openedProject, int year, int commercialSpeed, int workerSpeed, string temp)
         {
             bool result = true;
-            bool fillPart2 = true;
-            string cutOutString, statement;
-            int castType;
-            int[] emissionCalc = { 540, 60 };
+            bool knownPollutant = true;
+            string cutOutString, table;
+            int column;
+            int[] soakKeys = { 540, 60 };
             // Years up to 2020 use their own factors. Later years are rounded up to the next
             // five-year table, so 2023 uses 2025 and 2031 uses 2035. Years after 2040 leave
             // whatever table is already loaded.
@@ -2610,7 +2600,6 @@ namespace Urbemis.BizEntities
             if (openedProject.EmfacSummerReady && openedProject.EmfacSummer.CheckEmfacTempAvailable(temp))
             {
                 Dictionary<string, Dictionary<int, string>> itemDict = openedProject.EmfacSummer.GetIndividualEmfac(temp);
-                cutOutString = "";
                 // Both matrices are zeroed and the dictionary is cleared because every value below
                 // is accumulated with +=, and the method runs once per year.
                 for (int x = 0; x < 5; x++)
@@ -2624,11 +2613,10 @@ namespace Urbemis.BizEntities
                 _emissionDict.Clear();
                 foreach (KeyValuePair<string, Dictionary<int, string>> pair in itemDict)
                 {
-                    string[] split = pair.Key.ToString().Split(":".ToCharArray());
-                    statement = split[0];
-                    castType = 0;
+                    string[] split = pair.Key.Split(":".ToCharArray());
+                    table = split[0];
                     Dictionary<int, string> list = pair.Value;
-                    fillPart2 = true;
+                    knownPollutant = true;
                     // The pollutant suffix picks the matrix column. Columns 0-4 hold ROG, NOX, CO,
                     // SO2 and PM10 exhaust, column 5 is derived PM2.5 exhaust, column 6 is CO2,
                     // and columns 7 and 8 are PM10 tire and brake. Any other suffix marks the file
@@ -2636,127 +2624,112 @@ namespace Urbemis.BizEntities
                     switch (split[1])
                     {
                         case "ROG":
-                            castType = 0;
+                            column = 0;
                             break;
                         case "NOX":
-                            castType = 1;
+                            column = 1;
                             break;
                         case "CO":
-                            castType = 2;
+                            column = 2;
                             break;
                         case "CO2":
-                            castType = 6;
+                            column = 6;
                             break;
                         case "SO2":
-                            castType = 3;
+                            column = 3;
                             break;
                         case "PM10":
-                            castType = 4;
+                            column = 4;
                             break;
                         case "PM10Tire":
-                            castType = 7;
+                            column = 7;
                             break;
                         case "PM10Brake":
-                            castType = 8;
+                            column = 8;
                             break;
                         default:
-                            castType = -1;
-                            fillPart2 = false;
+                            column = -1;
+                            knownPollutant = false;
                             _error = "Emfac file is corrupt.";
                             result = false;
                             break;
                     }
-                    if (fillPart2)
+                    if (knownPollutant)
                     {
-                        switch(statement)
+                        switch(table)
                         {
                             case "T1":
                                 // Column 5 is never a source column. It is filled only as a
                                 // by-product of the PM10 rows.
-                                if (castType < 5 || castType >= 6)
+                                if (column < 5 || column >= 6)
                                 {
                                     if (list.TryGetValue(commercialSpeed, out cutOutString))
                                     {
                                         string[] cutOutStringArray = cutOutString.Split(",".ToCharArray());
-                                        _emission[0, castType] += Convert.ToDouble(cutOutStringArray[23]);
+                                        _emission[0, column] += Convert.ToDouble(cutOutStringArray[23]);
                                         // Rows 2 to 4 are weighted blends of three columns of the
                                         // factor line, and each set of weights adds up to 1.0.
                                         // Changing one weight without the others changes the total
                                         // scale.
-                                        _emission[2, castType] += (0.42 * Convert.ToDouble(cutOutStringArray[7]) +
+                                        _emission[2, column] += (0.42 * Convert.ToDouble(cutOutStringArray[7]) +
                                             0.18 * Convert.ToDouble(cutOutStringArray[10]) + 0.40 * Convert.ToDouble(cutOutStringArray[23]));
-                                        _emission[3, castType] += (0.46 * Convert.ToDouble(cutOutStringArray[7]) +
+                                        _emission[3, column] += (0.46 * Convert.ToDouble(cutOutStringArray[7]) +
                                             0.17 * Convert.ToDouble(cutOutStringArray[10]) + 0.37 * Convert.ToDouble(cutOutStringArray[23]));
-                                        _emission[4, castType] += (0.35 * Convert.ToDouble(cutOutStringArray[7]) +
+                                        _emission[4, column] += (0.35 * Convert.ToDouble(cutOutStringArray[7]) +
                                             0.20 * Convert.ToDouble(cutOutStringArray[10]) + 0.45 * Convert.ToDouble(cutOutStringArray[23]));
-                                        if (castType == 4)
+                                        if (column == 4)
                                         {
                                             // PM2.5 exhaust is derived as a fixed fraction of the
                                             // PM10 exhaust just added. The first two source
                                             // columns in the blends use 0.928 and the third uses
                                             // 0.92.
-                                            _emission[0, castType + 1] += _emission[0, castType] * 0.92;
-                                            _emission[2, castType + 1] += 0.42 * Convert.ToDouble(cutOutStringArray[7]) * 0.928 +
+                                            _emission[0, column + 1] += _emission[0, column] * 0.92;
+                                            _emission[2, column + 1] += 0.42 * Convert.ToDouble(cutOutStringArray[7]) * 0.928 +
                                             0.18 * Convert.ToDouble(cutOutStringArray[10]) * 0.928 + 0.40 * Convert.ToDouble(cutOutStringArray[23]) * 0.92;
-                                            _emission[3, castType + 1] += 0.46 * Convert.ToDouble(cutOutStringArray[7]) * 0.928 +
+                                            _emission[3, column + 1] += 0.46 * Convert.ToDouble(cutOutStringArray[7]) * 0.928 +
                                             0.17 * Convert.ToDouble(cutOutStringArray[10]) * 0.928 + 0.37 * Convert.ToDouble(cutOutStringArray[23]) * 0.92;
-                                            _emission[4, castType + 1] += 0.35 * Convert.ToDouble(cutOutStringArray[7]) * 0.928 +
+                                            _emission[4, column + 1] += 0.35 * Convert.ToDouble(cutOutStringArray[7]) * 0.928 +
                                             0.20 * Convert.ToDouble(cutOutStringArray[10]) * 0.928 + 0.45 * Convert.ToDouble(cutOutStringArray[23]) * 0.92;
                                         }
-                                    }
-                                    else
-                                    {
                                     }
                                     if (list.TryGetValue(workerSpeed, out cutOutString))
                                     {
                                         string[] cutOutStringArray = cutOutString.Split(",".ToCharArray());
                                         // The worker row is the plain average of columns 1 and 4
                                         // of the line found at the worker speed.
-                                        _emission[1, castType] += (0.50 * Convert.ToDouble(cutOutStringArray[1]) +
+                                        _emission[1, column] += (0.50 * Convert.ToDouble(cutOutStringArray[1]) +
                                             0.50 * Convert.ToDouble(cutOutStringArray[4]));
-                                        if (castType == 4)
-                                            _emission[1, castType + 1] += _emission[1, castType] * 0.928;
-                                    }
-                                    else
-                                    {
+                                        if (column == 4)
+                                            _emission[1, column + 1] += _emission[1, column] * 0.928;
                                     }
                                 }
                                 break;
                             case "T2":
-                                if (castType < 5 || castType >= 6)
+                                if (column < 5 || column >= 6)
                                 {
-                                    // The T2 matrix looks up fixed keys from emissionCalc rather
+                                    // The T2 matrix looks up fixed keys from soakKeys rather
                                     // than the project speeds.
-                                    if (list.TryGetValue(emissionCalc[1], out cutOutString))
+                                    if (list.TryGetValue(soakKeys[1], out cutOutString))
                                     {
                                         string[] cutOutStringArray = cutOutString.Split(",".ToCharArray());
-                                        _emission2[2, castType] += (0.42 * Convert.ToDouble(cutOutStringArray[7]) +
+                                        _emission2[2, column] += (0.42 * Convert.ToDouble(cutOutStringArray[7]) +
                                             0.18 * Convert.ToDouble(cutOutStringArray[10]) + 0.40 * Convert.ToDouble(cutOutStringArray[23]));
-                                        _emission2[3, castType] += (0.46 * Convert.ToDouble(cutOutStringArray[7]) +
+                                        _emission2[3, column] += (0.46 * Convert.ToDouble(cutOutStringArray[7]) +
                                             0.17 * Convert.ToDouble(cutOutStringArray[10]) + 0.37 * Convert.ToDouble(cutOutStringArray[23]));
-                                        _emission2[4, castType] += (0.35 * Convert.ToDouble(cutOutStringArray[7]) +
+                                        _emission2[4, column] += (0.35 * Convert.ToDouble(cutOutStringArray[7]) +
                                             0.20 * Convert.ToDouble(cutOutStringArray[10]) + 0.45 * Convert.ToDouble(cutOutStringArray[23]));
                                     }
-                                    else
-                                    {
-                                    }
-                                    if (list.TryGetValue(emissionCalc[0], out cutOutString))
+                                    if (list.TryGetValue(soakKeys[0], out cutOutString))
                                     {
                                         string[] cutOutStringArray = cutOutString.Split(",".ToCharArray());
-                                        _emission2[1, castType] += (0.50 * Convert.ToDouble(cutOutStringArray[1]) +
+                                        _emission2[1, column] += (0.50 * Convert.ToDouble(cutOutStringArray[1]) +
                                             0.50 * Convert.ToDouble(cutOutStringArray[4]));
-                                    }
-                                    else
-                                    {
                                     }
                                 }
                                 break;
                             default:
                                 break;
                         }
-                    }
-                    else
-                    {
                     }
                 }
             }
@@ -3043,7 +3016,7 @@ namespace Urbemis.BizEntities
             }
             catch
             {
-                throw new System.IO.InvalidDataException("The Construction portion of the data file is corrupt.");
+                throw new InvalidDataException("The Construction portion of the data file is corrupt.");
             }
         }
         /// <summary>
@@ -3170,7 +3143,6 @@ namespace Urbemis.BizEntities
             get
             {
                 const string TargetNamespace = "http://urbemis.com/schemas/urbemis9";
-                const string xsd = "http://www.w3.org/2001/XMLSchema";
 
                 // create the schema
                 XmlSchema s1 = new XmlSchema();

@@ -12,7 +12,6 @@ namespace Urbemis.BizEntities
     [Serializable()]
     public class ConstructionPhaseTrenching : IXmlSerializable
     {
-        private string _tns = "http://urbemis.com/schemas/urbemis9";
         private string _phaseKey = string.Empty;
         private List<ConstructionEquipment> _trenchingEquip = new List<ConstructionEquipment>();
         private List<ConstructionMitigation> _mitigation = new List<ConstructionMitigation>();
