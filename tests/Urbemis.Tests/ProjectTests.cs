@@ -9,7 +9,8 @@ using Xunit;
 namespace Urbemis.Tests
 {
     /// <summary>
-    /// Jobs 1 to 8 and 14 through ProjectServiceAgent.
+    /// The service agent: open, create, save, close, switches, restore, reload factors,
+    /// validation and guidance groups.
     /// </summary>
     public class ProjectTests
     {

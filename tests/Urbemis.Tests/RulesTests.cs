@@ -6,7 +6,7 @@ using Xunit;
 namespace Urbemis.Tests
 {
     /// <summary>
-    /// Rules of the first commit's helpers that the calculations rest on.
+    /// The helper rules the calculations rest on.
     /// </summary>
     public class RulesTests
     {

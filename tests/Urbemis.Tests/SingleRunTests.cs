@@ -6,7 +6,7 @@ using Xunit;
 namespace Urbemis.Tests
 {
     /// <summary>
-    /// Job 13: the batch single run on the example's sample project.
+    /// The batch single run on the example's sample project.
     /// </summary>
     public class SingleRunTests
     {

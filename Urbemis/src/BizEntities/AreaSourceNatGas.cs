@@ -188,12 +188,12 @@ namespace Urbemis.BizEntities
         /// </summary>
         internal static OutputAreaSourceDetailItem[] Build(string itemDesc, double[] summer, double[] winter, double[] annual, bool mitigationOn, float mitigationPercent)
         {
-            double mitigated = mitigationOn ? 1 - mitigationPercent / 100.0 : 1;
+            double mitigatedShare = mitigationOn ? 1 - mitigationPercent / 100.0 : 1;
             double[][] seasons = { summer, winter, annual };
             OutputAreaSourceDetailItem[] rows = new OutputAreaSourceDetailItem[6];
             for (int i = 0; i < 6; i++)
             {
-                double[] v = Scale(seasons[i / 2], i % 2 == 1 ? mitigated : 1);
+                double[] v = Scale(seasons[i / 2], i % 2 == 1 ? mitigatedShare : 1);
                 OutputAreaSourceDetailItem row = new OutputAreaSourceDetailItem();
                 row.ItemDesc = itemDesc;
                 row.ROG = v[0];

@@ -517,17 +517,17 @@ namespace Urbemis.BizEntities
                 Describe(desc, item + ": " + Format(tripsPerDay) + " a day");
         }
         /// <summary>
-        /// "Worker Trips" of the equipment's crew: 1.25 workers a piece of equipment.
+        /// "Worker Trips" of the equipment's crew: 1.25 worker trips a piece of equipment.
         /// </summary>
         public static void AddWorkerTrips(bool first, Dictionary<string, ConstructionEmission>[] dicts, List<OutputConstructionTextItem> desc,
             float tripLength, List<ConstructionEquipment> equip, Dictionary<string, ConstructionEmission> emissionDict)
         {
-            double workers = 0;
+            double workerTrips = 0;
             foreach (ConstructionEquipment e in equip)
             {
-                workers += e.EquipmentAmount * 1.25;
+                workerTrips += e.EquipmentAmount * 1.25;
             }
-            AddTrips(first, dicts, desc, "Worker Trips", workers,
+            AddTrips(first, dicts, desc, "Worker Trips", workerTrips,
                 EmissionCalc.CalcWorkerTrip(tripLength, equip, emissionDict["Worker"], emissionDict["Worker2"]));
         }
     }

@@ -52,9 +52,9 @@ namespace Urbemis.BizEntities
             }
             if (days > 0)
                 voc = voc / days;
-            ConstructionEmission rog = new ConstructionEmission();
-            rog.ROG = ConstructionPhaseCalc.PerDay(gallons * 3.785 * voc / 454.0, setting);
-            ConstructionPhaseCalc.Add(dicts, "Architectural Coating", rog, rog);
+            ConstructionEmission emission = new ConstructionEmission();
+            emission.ROG = ConstructionPhaseCalc.PerDay(gallons * 3.785 * voc / 454.0, setting);
+            ConstructionPhaseCalc.Add(dicts, "Architectural Coating", emission, emission);
             if (first)
                 ConstructionPhaseCalc.Describe(desc, "Architectural Coating: " + ConstructionPhaseCalc.Format(area) +
                     " square feet at " + ConstructionPhaseCalc.Format(voc) + " grams of VOC a litre");

@@ -85,13 +85,13 @@ namespace Urbemis.BizEntities
             ConstructionPhaseCalc.AddOffRoad(year, startYear, setting, _bldgEquip, _mitigation, ems, namedEMS, dicts, ref desc);
             // Trips a day per residential unit and per 1,000 nonresidential square feet of the project.
             double nonRes = openedProject.NonResSquareFootage / 1000.0;
-            double workers = openedProject.ResUnits * _workerTripsPerUnit + nonRes * _workerTripsPer1000SqFt;
-            ConstructionPhaseCalc.AddTrips(first, dicts, desc, "Worker Trips", workers,
-                EmissionCalc.CalcBldgWorkerTrip(workerLength, workers, emissionDict["Worker"], emissionDict["Worker2"]));
-            double resVendors = openedProject.ResUnits * _vendorTripsPerUnit;
-            double comVendors = nonRes * _vendorTripsPer1000SqFt;
-            ConstructionPhaseCalc.AddTrips(first, dicts, desc, "Vendor Trips", resVendors + comVendors,
-                EmissionCalc.CalcBldgVendorTrip(commercialLength, resVendors, comVendors, 0, emissionDict["VendorRes"],
+            double workerTrips = openedProject.ResUnits * _workerTripsPerUnit + nonRes * _workerTripsPer1000SqFt;
+            ConstructionPhaseCalc.AddTrips(first, dicts, desc, "Worker Trips", workerTrips,
+                EmissionCalc.CalcBldgWorkerTrip(workerLength, workerTrips, emissionDict["Worker"], emissionDict["Worker2"]));
+            double resVendorTrips = openedProject.ResUnits * _vendorTripsPerUnit;
+            double comVendorTrips = nonRes * _vendorTripsPer1000SqFt;
+            ConstructionPhaseCalc.AddTrips(first, dicts, desc, "Vendor Trips", resVendorTrips + comVendorTrips,
+                EmissionCalc.CalcBldgVendorTrip(commercialLength, resVendorTrips, comVendorTrips, 0, emissionDict["VendorRes"],
                 emissionDict["VendorCom"], emissionDict["VendorInd"], emissionDict["VendorRes2"], emissionDict["VendorCom2"],
                 emissionDict["VendorInd2"]));
             return dicts;

@@ -134,7 +134,7 @@ namespace Urbemis.BizEntities
                 AddLine(miscInfo[s], "Temperature (F): " + temps[s]);
             }
 
-            double[] reduction = { Reduction(_resMitigation, output.OpVehMitRes), Reduction(_nonResMitigation, output.OpVehMitNonRes) };
+            double[] tripsLeft = { ShareOfTripsLeft(_resMitigation, output.OpVehMitRes), ShareOfTripsLeft(_nonResMitigation, output.OpVehMitNonRes) };
             foreach (LandUse lu in openedProject.LandUses)
             {
                 int g = lu.LandUseKey <= 8 ? 0 : 1;
@@ -143,13 +143,13 @@ namespace Urbemis.BizEntities
                 for (int t = 3 * g; t < 3 * g + 3; t++)
                     milesPerTrip += D(trips[t].PercentTrips) / 100.0 * Length(trips[t]);
                 output.OpVehLandUse.Add(LandUseRow(lu, 1.0, tripsPerDay, milesPerTrip));
-                output.OpVehLandUseMit.Add(LandUseRow(lu, reduction[g], tripsPerDay, milesPerTrip));
+                output.OpVehLandUseMit.Add(LandUseRow(lu, tripsLeft[g], tripsPerDay, milesPerTrip));
                 for (int s = 0; s < 3; s++)
                 {
                     // Pounds a day in summer and winter, tons a year from the annual table.
                     double scale = (s == 2 ? 365.0 / 2000.0 : 1.0) / 454.0;
                     detail[s].Add(DetailRow(lu.LandUseDesc, tripsPerDay * scale, rate, g, s));
-                    detailMit[s].Add(DetailRow(lu.LandUseDesc, tripsPerDay * reduction[g] * scale, rate, g, s));
+                    detailMit[s].Add(DetailRow(lu.LandUseDesc, tripsPerDay * tripsLeft[g] * scale, rate, g, s));
                 }
             }
 
@@ -191,13 +191,13 @@ namespace Urbemis.BizEntities
         /// The fleet-weighted factor of one line: each vehicle type's share of the fleet times the
         /// blend of its non-catalyst, catalyst and diesel values (type k at 3k, 3k+1, 3k+2).
         /// </summary>
-        private double FleetFactor(Dictionary<string, Dictionary<int, string>> factors, string table, int key, string temp)
+        private double FleetFactor(Dictionary<string, Dictionary<int, string>> factors, string tableKey, int key, string temp)
         {
             Dictionary<int, string> rows;
             string line;
-            if (!factors.TryGetValue(table, out rows) || !rows.TryGetValue(key, out line))
-                throw new ApplicationException("The vehicle emission factors have no " + table + " line for " +
-                    (table.StartsWith("T1") ? "speed " + key.ToString() + " mph" : "soak " + key.ToString() + " minutes") +
+            if (!factors.TryGetValue(tableKey, out rows) || !rows.TryGetValue(key, out line))
+                throw new ApplicationException("The vehicle emission factors have no " + tableKey + " line for " +
+                    (tableKey.StartsWith("T1") ? "speed " + key.ToString() + " mph" : "soak " + key.ToString() + " minutes") +
                     " at temperature " + temp + ".");
             string[] v = line.Split(",".ToCharArray());
             if (v.Length < 3 * _vehicles.Count)
@@ -229,7 +229,7 @@ namespace Urbemis.BizEntities
         /// <summary>
         /// The share of trips left by the switched-on measures; each adds its line to lines.
         /// </summary>
-        private static double Reduction(List<OperationalMitigation> measures, List<OutputTextLineItem> lines)
+        private static double ShareOfTripsLeft(List<OperationalMitigation> measures, List<OutputTextLineItem> lines)
         {
             double factor = 1.0;
             foreach (OperationalMitigation m in measures)
@@ -260,20 +260,20 @@ namespace Urbemis.BizEntities
         }
 
         /// <summary>
-        /// perTrip turns grams per trip into the row's unit (trips times the unit conversion).
+        /// scale turns grams per trip into the row's unit (trips times the unit conversion).
         /// PM10 is exhaust plus tire and brake wear; PM2.5 takes fixed fractions of each.
         /// </summary>
-        private static OutputOpVehDetailItem DetailRow(string desc, double perTrip, double[,,] rate, int g, int s)
+        private static OutputOpVehDetailItem DetailRow(string desc, double scale, double[,,] rate, int g, int s)
         {
             OutputOpVehDetailItem row = new OutputOpVehDetailItem();
             row.ItemDesc = desc;
-            row.ROG = perTrip * rate[g, s, 0];
-            row.NOX = perTrip * rate[g, s, 1];
-            row.CO = perTrip * rate[g, s, 2];
-            row.SO2 = perTrip * rate[g, s, 3];
-            row.PM10 = perTrip * (rate[g, s, 4] + rate[g, s, 6] + rate[g, s, 7]);
-            row.PM25 = perTrip * (0.92 * rate[g, s, 4] + 0.25 * rate[g, s, 6] + 0.429 * rate[g, s, 7]);
-            row.CO2 = perTrip * rate[g, s, 5];
+            row.ROG = scale * rate[g, s, 0];
+            row.NOX = scale * rate[g, s, 1];
+            row.CO = scale * rate[g, s, 2];
+            row.SO2 = scale * rate[g, s, 3];
+            row.PM10 = scale * (rate[g, s, 4] + rate[g, s, 6] + rate[g, s, 7]);
+            row.PM25 = scale * (0.92 * rate[g, s, 4] + 0.25 * rate[g, s, 6] + 0.429 * rate[g, s, 7]);
+            row.CO2 = scale * rate[g, s, 5];
             return row;
         }
 

@@ -286,8 +286,8 @@ namespace Urbemis.Services
             {
                 if (resetVehicles)
                 {
-                    Project defaultFile = ReadProjectFile(Path.Combine(_loadedProject.DataFolder, DefaultFileDB.DefaultFileName));
-                    _loadedProject.Operational.Vehicles = defaultFile.Operational.Vehicles;
+                    Project defaultProject = ReadProjectFile(Path.Combine(_loadedProject.DataFolder, DefaultFileDB.DefaultFileName));
+                    _loadedProject.Operational.Vehicles = defaultProject.Operational.Vehicles;
                 }
                 _loadedProject.LoadFactorTables();
                 return true;
