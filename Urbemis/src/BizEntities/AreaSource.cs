@@ -125,9 +125,9 @@ namespace Urbemis.BizEntities
 		#endregion
 
 		/// <summary>
-		/// Wood stove shares are fractions of one. The total is passed to
-		/// DataValidation.CheckSingle with the bounds 0 and 1. For example, shares of 0.4 and 0.7
-		/// add up to 1.1, which lies outside that range.
+		/// Wood stove shares are fractions of one. The total is rounded to one decimal place by
+		/// DataValidation.CheckSingle, or is 0 where that fails. For example, shares of 0.4 and 0.7
+		/// add up to 1.1, which validation rejects as more than 1.
 		/// </summary>
 		public float SumWoodStovePercent()
 		{

@@ -323,7 +323,7 @@ namespace Urbemis.BizEntities
                 reader.ReadStartElement(); // "Output" is the current start element - step past it
 
                 //*****************************
-                // read SettingsCollection
+                // read SettingCollection
                 if (reader.IsStartElement("SettingCollection", _tns))
                 {
                     reader.ReadStartElement(); // step past "SettingCollection"
@@ -409,7 +409,7 @@ namespace Urbemis.BizEntities
                 XmlSchemaSequence xsq = new XmlSchemaSequence();
                 xs_OutputType.Particle = xsq;
                 XmlSchemaElement xse;
-                // SettingsCollection
+                // SettingCollection
                 xse = new XmlSchemaElement();
                 xse.Name = "Setting";
                 xse.SchemaTypeName = new XmlQualifiedName("SingleBitType", tns);
